@@ -77,7 +77,7 @@ public class C4Explode : MonoBehaviour {
 	                            print ("grenadeexplode damage: " + grenadeDamage + " applying: " + Mathf.RoundToInt(grenadeDamage * percent));
 	                            // The damage is sent through localPlayer by target name and
 	                            // explosion position.
-	                            localPlayer.CallCmdGrenadeHitSomePlayer(playerName, Mathf.RoundToInt(grenadeDamage * percent), transform.position);
+	                            localPlayer.CmdGrenadeHitSomePlayer(playerName, Mathf.RoundToInt(grenadeDamage * percent), transform.position);
 	                    }
 	            }
             }

@@ -65,7 +65,7 @@ public class GrenadeExplode : MonoBehaviour {
                         print("grenadeexplode damage: " + grenadeDamage + " applying: " + Mathf.RoundToInt(grenadeDamage * ratio));
                         // Damage goes through the local player's command with the target's object
                         // name, so target names have to be unique.
-                        localPlayer.CallCmdGrenadeHitSomePlayer(target, Mathf.RoundToInt(grenadeDamage * ratio), transform.position);
+                        localPlayer.CmdGrenadeHitSomePlayer(target, Mathf.RoundToInt(grenadeDamage * ratio), transform.position);
                     }
                 }
             }

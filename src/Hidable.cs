@@ -1,5 +1,4 @@
 using UnityEngine;
-using BehaviorDesigner.Runtime;
 
 public class Hidable : MonoBehaviour {
 	public float targetTransparency=0.3f; //how transparent it should be.
