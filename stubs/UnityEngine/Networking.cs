@@ -1,6 +1,8 @@
 // Stand-in for Unity's UNET high-level API: NetworkBehaviour, NetworkManager and
-// NetworkLobbyManager in host mode inside one process. Commands and RPCs are plain calls, and a
-// changed [SyncVar] field gets its hook called once a frame. Objects are not replicated.
+// NetworkLobbyManager. The host runs its own client in the same process; clients in other
+// processes join its lobby over Transport.cs, which carries only join, leave, the lobby's ready
+// flags and the scene change. Commands and RPCs are plain calls, and a changed [SyncVar] field gets
+// its hook called once a frame. Objects are not replicated.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -32,7 +34,7 @@ namespace UnityEngine.Networking
 		public override string ToString() { return Value.ToString(); }
 	}
 
-	public class NetworkConnection
+	public partial class NetworkConnection
 	{
 		public int connectionId;
 		public string address;
@@ -78,9 +80,13 @@ namespace UnityEngine.Networking
 
 		public static void Spawn(GameObject go) { Spawn(go, null, false); }
 
-		internal static void Spawn(GameObject go, NetworkConnection owner, bool localPlayer)
+		/// <summary>
+		/// A client gives the lobby players that the host tells it about the host's ids.
+		/// </summary>
+		internal static void Spawn(GameObject go, NetworkConnection owner, bool localPlayer, uint id = 0)
 		{
-			uint id = nextId++;
+			if (id == 0)
+				id = nextId++;
 			NetworkBehaviour[] behaviours = go.GetComponents<NetworkBehaviour>();
 			foreach (NetworkBehaviour behaviour in behaviours)
 			{
@@ -141,11 +147,13 @@ namespace UnityEngine.Networking
 		}
 	}
 
+	/// <summary>
+	/// The host serves its own local connection and listens for remote clients; a client connects
+	/// to networkAddress:networkPort.
+	/// </summary>
 	public partial class NetworkManager : MonoBehaviour
 	{
 		public static NetworkManager singleton;
-		public string networkAddress = "localhost";
-		public int networkPort = 7777;
 		public NetworkClient client;
 		public bool isNetworkActive;
 
@@ -154,6 +162,7 @@ namespace UnityEngine.Networking
 			singleton = this;
 			NetworkServer.active = true;
 			isNetworkActive = true;
+			Listen();
 			client = new NetworkClient { connection = new NetworkConnection { connectionId = 0, address = "localhost" }, isConnected = true };
 			OnStartHost();
 			OnStartClient(client);
@@ -168,13 +177,14 @@ namespace UnityEngine.Networking
 			isNetworkActive = true;
 			client = new NetworkClient { connection = new NetworkConnection { connectionId = 1, address = networkAddress } };
 			OnStartClient(client);
-			OnClientError(client.connection, 6);
+			Connect(client.connection);
 			return client;
 		}
 
 		public virtual void StopHost()
 		{
 			OnStopHost();
+			StopListening();
 			NetworkServer.active = false;
 			StopClient();
 		}
@@ -182,9 +192,32 @@ namespace UnityEngine.Networking
 		public virtual void StopClient()
 		{
 			OnStopClient();
+			if (client != null)
+				client.connection.Close();
 			isNetworkActive = false;
 			client = null;
 		}
+
+		/// <summary>
+		/// A remote client has gone, and its objects go with it.
+		/// </summary>
+		internal virtual void OnServerDisconnect(NetworkConnection conn)
+		{
+			foreach (GameObject go in Engine.Objects.ToArray())
+			{
+				NetworkBehaviour behaviour = go.GetComponent<NetworkBehaviour>();
+				if (behaviour != null && behaviour.connectionToClient == conn)
+					Destroy(go);
+			}
+		}
+
+		internal virtual void OnServerMessage(NetworkConnection conn, string message) { }
+		internal virtual void OnClientMessage(string message) { }
+
+		/// <summary>
+		/// The connection to the host is closed or could not be made; the objects it brought go.
+		/// </summary>
+		internal virtual void OnClientLost() { }
 
 		public virtual void OnStartHost() { }
 		public virtual void OnStopHost() { }
@@ -213,15 +246,17 @@ namespace UnityEngine.Networking
 			readyToBegin = ready;
 			OnClientReady(ready);
 			NetworkLobbyManager lobby = NetworkManager.singleton as NetworkLobbyManager;
-			if (lobby != null && NetworkServer.active)
-				lobby.CheckReadyToBegin();
+			if (lobby != null)
+				lobby.ReadyChanged(this);
 		}
 	}
 
 	/// <summary>
-	/// Gives each connection a lobby player; once every one is ready and there are at least
-	/// minPlayers, OnLobbyServerPlayersReady changes to playScene, where each connection gets its
-	/// game player.
+	/// Gives each connection a lobby player, and tells each remote client about every one; once
+	/// every one is ready and there are at least minPlayers, OnLobbyServerPlayersReady changes to
+	/// playScene in the host and its clients, where each connection gets its game player (a client
+	/// makes only its own). The host sends "player ID SLOT READY YOURS", "ready ID READY",
+	/// "leave ID" and "scene NAME"; a client sends "ready READY".
 	/// </summary>
 	public partial class NetworkLobbyManager : NetworkManager
 	{
@@ -237,9 +272,15 @@ namespace UnityEngine.Networking
 		public override void OnStartHost() { OnLobbyStartHost(); }
 		public override void OnStopHost() { OnLobbyStopHost(); }
 		public override void OnStartClient(NetworkClient lobbyClient) { OnLobbyStartClient(lobbyClient); }
+
 		public override void OnStopClient()
 		{
 			OnLobbyStopClient();
+			OnClientLost();
+		}
+
+		internal override void OnClientLost()
+		{
 			foreach (NetworkLobbyPlayer player in lobbySlots.ToArray())
 			{
 				if (player)
@@ -252,27 +293,111 @@ namespace UnityEngine.Networking
 		}
 
 		public override void OnClientConnect(NetworkConnection conn) { OnLobbyClientConnect(conn); }
-		public override void OnServerConnect(NetworkConnection conn) { AddLobbyPlayer(conn, conn.connectionId == 0); }
 
-		internal NetworkLobbyPlayer AddLobbyPlayer(NetworkConnection conn, bool local)
+		/// <summary>
+		/// A remote client is turned away from a full lobby or a match under way.
+		/// </summary>
+		public override void OnServerConnect(NetworkConnection conn)
+		{
+			bool remote = connections.Contains(conn);
+			if (remote && (lobbySlots.Count >= maxPlayers || SceneManager.GetActiveScene().name != lobbyScene))
+			{
+				connections.Remove(conn);
+				conn.Close();
+				return;
+			}
+			if (remote)
+			{
+				foreach (NetworkLobbyPlayer player in lobbySlots)
+					conn.Send(Describe(player, conn));
+			}
+			NetworkLobbyPlayer added = AddLobbyPlayer(conn, !remote, lobbySlots.Count, false, 0);
+			foreach (NetworkConnection other in connections)
+				other.Send(Describe(added, other));
+		}
+
+		static string Describe(NetworkLobbyPlayer player, NetworkConnection to)
+		{
+			return "player " + player.netId + " " + player.slot + " " + (player.readyToBegin ? 1 : 0) + " " + (player.connectionToClient == to ? 1 : 0);
+		}
+
+		NetworkLobbyPlayer AddLobbyPlayer(NetworkConnection conn, bool local, int slot, bool ready, uint id)
 		{
 			GameObject go = NetworkServer.active ? OnLobbyServerCreateLobbyPlayer(conn, 0) : null;
 			if (go == null)
 				go = Instantiate(lobbyPlayerPrefab.gameObject);
 			NetworkLobbyPlayer player = go.GetComponent<NetworkLobbyPlayer>();
-			player.slot = (byte)lobbySlots.Count;
+			player.slot = (byte)slot;
+			player.readyToBegin = ready;
 			lobbySlots.Add(player);
 			DontDestroyOnLoad(go);
-			NetworkServer.Spawn(go, conn, local);
+			NetworkServer.Spawn(go, conn, local, id);
 			player.OnClientEnterLobby();
 			return player;
 		}
 
-		internal void RemoveLobbyPlayer(NetworkLobbyPlayer player)
+		void RemoveLobbyPlayer(NetworkLobbyPlayer player)
 		{
 			lobbySlots.Remove(player);
 			player.OnClientExitLobby();
 			Destroy(player.gameObject);
+		}
+
+		internal override void OnServerDisconnect(NetworkConnection conn)
+		{
+			foreach (NetworkLobbyPlayer player in lobbySlots.Where(p => p.connectionToClient == conn).ToArray())
+			{
+				RemoveLobbyPlayer(player);
+				foreach (NetworkConnection other in connections)
+					other.Send("leave " + player.netId);
+			}
+			base.OnServerDisconnect(conn);
+		}
+
+		internal override void OnServerMessage(NetworkConnection conn, string message)
+		{
+			NetworkLobbyPlayer player = lobbySlots.FirstOrDefault(p => p.connectionToClient == conn);
+			if (player != null && message.StartsWith("ready "))
+				player.SetReady(message == "ready 1");
+		}
+
+		internal override void OnClientMessage(string message)
+		{
+			string[] words = message.Split(' ');
+			NetworkLobbyPlayer player = lobbySlots.FirstOrDefault(p => p.netId.ToString() == words[1]);
+			switch (words[0])
+			{
+				case "player":
+					AddLobbyPlayer(client.connection, words[4] == "1", int.Parse(words[2]), words[3] == "1", uint.Parse(words[1]));
+					break;
+				case "ready":
+					player.readyToBegin = words[2] == "1";
+					player.OnClientReady(player.readyToBegin);
+					break;
+				case "leave":
+					RemoveLobbyPlayer(player);
+					break;
+				case "scene":
+					ChangeScene(words[1]);
+					break;
+			}
+		}
+
+		/// <summary>
+		/// The host tells its clients of each change; a client tells the host of its own player's.
+		/// </summary>
+		internal void ReadyChanged(NetworkLobbyPlayer player)
+		{
+			if (NetworkServer.active)
+			{
+				foreach (NetworkConnection conn in connections)
+					conn.Send("ready " + player.netId + " " + (player.readyToBegin ? 1 : 0));
+				CheckReadyToBegin();
+			}
+			else if (player.isLocalPlayer && client != null)
+			{
+				client.connection.Send("ready " + (player.readyToBegin ? 1 : 0));
+			}
 		}
 
 		public void CheckReadyToBegin()
@@ -283,10 +408,17 @@ namespace UnityEngine.Networking
 
 		public virtual void ServerChangeScene(string newSceneName)
 		{
-			loadingScene = newSceneName;
+			foreach (NetworkConnection conn in connections)
+				conn.Send("scene " + newSceneName);
+			ChangeScene(newSceneName);
+		}
+
+		void ChangeScene(string sceneName)
+		{
+			loadingScene = sceneName;
 			SceneManager.SceneLoaded -= SceneChanged;
 			SceneManager.SceneLoaded += SceneChanged;
-			SceneManager.LoadScene(newSceneName);
+			SceneManager.LoadScene(sceneName);
 		}
 
 		void SceneChanged(string sceneName)
@@ -296,14 +428,15 @@ namespace UnityEngine.Networking
 			loadingScene = null;
 			if (sceneName == playScene && isNetworkActive)
 			{
-				foreach (NetworkLobbyPlayer lobbyPlayer in lobbySlots.ToArray())
+				foreach (NetworkLobbyPlayer lobbyPlayer in lobbySlots.Where(p => NetworkServer.active || p.isLocalPlayer).ToArray())
 				{
 					NetworkConnection conn = lobbyPlayer.connectionToClient;
 					bool local = lobbyPlayer.isLocalPlayer;
-					GameObject gamePlayer = OnLobbyServerCreateGamePlayer(conn, 0);
+					GameObject gamePlayer = NetworkServer.active ? OnLobbyServerCreateGamePlayer(conn, 0) : null;
 					if (gamePlayer == null)
 						gamePlayer = Instantiate(gamePlayerPrefab);
-					OnLobbyServerSceneLoadedForPlayer(lobbyPlayer.gameObject, gamePlayer);
+					if (NetworkServer.active)
+						OnLobbyServerSceneLoadedForPlayer(lobbyPlayer.gameObject, gamePlayer);
 					NetworkServer.Spawn(gamePlayer, conn, local);
 				}
 				NetworkServer.SpawnSceneObjects();
