@@ -88,6 +88,12 @@ public static class Host
 			Button button = go.GetComponent<Button>();
 			if (button != null && button.enabled)
 				output.WriteLine("[" + (button.interactable ? "" : "locked ") + "button " + go.name + ": " + Label(button) + "]");
+			InputField field = go.GetComponent<InputField>();
+			if (field != null)
+				output.WriteLine("[input " + go.name + ": " + field.text + "]");
+			Slider slider = go.GetComponent<Slider>();
+			if (slider != null)
+				output.WriteLine("[slider " + go.name + ": " + slider.value.ToString("0.##", CultureInfo.InvariantCulture) + "]");
 			Text text = go.GetComponent<Text>();
 			if (text != null && text.enabled && text.text != string.Empty && go.transform.parent.GetComponent<Button>() == null)
 				output.WriteLine(go.name + ": " + text.text);

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 /// </summary>
 public static partial class MenuScene
 {
-	public static void Build()
+	public static void Create()
 	{
 		RankManager rankManager = Build.Add<RankManager>("RankManager", null);
 		rankManager.ranks = new[]

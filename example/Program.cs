@@ -39,7 +39,7 @@ public static class Program
 		reader.IsBackground = true;
 		reader.Start();
 
-		Host.Frame();
+		Host.Wait(0.1f);
 		while (true)
 		{
 			string line;

@@ -11,8 +11,8 @@ public static partial class Scenes
 
 	public static void Register()
 	{
-		SceneManager.Register(Menu, MenuScene.Build);
+		SceneManager.Register(Menu, MenuScene.Create);
 		foreach (string map in Maps)
-			SceneManager.Register(map, MapScene.Build);
+			SceneManager.Register(map, MapScene.Create);
 	}
 }

@@ -32,6 +32,13 @@ namespace UnityEngine.Networking
 		public override string ToString() { return Value.ToString(); }
 	}
 
+	/// <summary>
+	/// Marks where game players start; they take the start positions in turn.
+	/// </summary>
+	public class NetworkStartPosition : Behaviour
+	{
+	}
+
 	public class NetworkConnection
 	{
 		public int connectionId;
@@ -296,13 +303,22 @@ namespace UnityEngine.Networking
 			loadingScene = null;
 			if (sceneName == playScene && isNetworkActive)
 			{
+				NetworkStartPosition[] starts = Engine.Objects.Select(go => go.GetComponent<NetworkStartPosition>()).Where(start => start != null).ToArray();
 				foreach (NetworkLobbyPlayer lobbyPlayer in lobbySlots.ToArray())
 				{
 					NetworkConnection conn = lobbyPlayer.connectionToClient;
 					bool local = lobbyPlayer.isLocalPlayer;
 					GameObject gamePlayer = OnLobbyServerCreateGamePlayer(conn, 0);
 					if (gamePlayer == null)
+					{
 						gamePlayer = Instantiate(gamePlayerPrefab);
+						if (starts.Length > 0)
+						{
+							Transform start = starts[lobbyPlayer.slot % starts.Length].transform;
+							gamePlayer.transform.position = start.position;
+							gamePlayer.transform.rotation = start.rotation;
+						}
+					}
 					OnLobbyServerSceneLoadedForPlayer(lobbyPlayer.gameObject, gamePlayer);
 					NetworkServer.Spawn(gamePlayer, conn, local);
 				}
