@@ -107,7 +107,7 @@ public static class MapScene
 		go.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
 		Player player = Prefabs.Character(go, Prefabs.Gun(Prefabs.Rifles[0]), null);
 		player.isEnemy = true;
-		player.maxHealth = 60;
+		player.maxHealth = 40;
 		Enemy enemy = go.AddComponent<Enemy>();
 		enemy.enemySightLayerMask = Physics.DefaultRaycastLayers;
 		enemy.walkSpeed = 2f;
