@@ -6,8 +6,6 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 public class CharacterCustomizationTests
 {
 	static readonly Color Tone2 = new Color32(198, 134, 66, 255);
@@ -17,14 +15,7 @@ public class CharacterCustomizationTests
 	/// </summary>
 	public CharacterCustomizationTests()
 	{
-		Engine.Reset();
-		PlayerPrefs.path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".txt");
-		Prototype.NetworkLobby.LobbyManager.s_Singleton = null;
-		Saver.saveName("Ann");
-		Scenes.Register();
-		SceneManager.LoadScene(Scenes.Menu);
-		Host.Frame();
-		Host.Frame();
+		TestGame.Start(null, "Ann");
 	}
 
 	static UMAData.UMARecipe Recipe() { return UnityEngine.Object.FindObjectOfType<UMADynamicAvatar>().umaData.umaRecipe; }

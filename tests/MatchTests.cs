@@ -29,7 +29,7 @@ public class MatchTests
 		bullet.damage = damage;
 		bullet.checkCollision = true;
 		bullet.range = 100f;
-		bullet.setSpeed(60f);
+		bullet.setSpeed(600f);
 		// Long enough for the slow motion of an enemy's first sight of the player.
 		Host.Wait(1.5f);
 	}

@@ -18,6 +18,7 @@ public static class TestGame
 	{
 		Engine.Reset();
 		Input.ResetAxes();
+		Random.InitState(1);
 		PlayerPrefs.path = prefsPath ?? Path.GetTempFileName();
 		if (name != null)
 		{

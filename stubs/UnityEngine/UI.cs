@@ -47,10 +47,22 @@ namespace UnityEngine.Events
 		public void RemoveListener(UnityAction call) { listeners.Remove(call); }
 		public void RemoveAllListeners() { listeners.Clear(); }
 
+		/// <summary>
+		/// A listener that throws is logged, and the others still run, as in the engine.
+		/// </summary>
 		public void Invoke()
 		{
 			foreach (UnityAction listener in listeners.ToArray())
-				listener();
+			{
+				try
+				{
+					listener();
+				}
+				catch (Exception e)
+				{
+					Debug.LogException(e);
+				}
+			}
 		}
 	}
 
@@ -65,7 +77,16 @@ namespace UnityEngine.Events
 		public void Invoke(T0 arg0)
 		{
 			foreach (UnityAction<T0> listener in listeners.ToArray())
-				listener(arg0);
+			{
+				try
+				{
+					listener(arg0);
+				}
+				catch (Exception e)
+				{
+					Debug.LogException(e);
+				}
+			}
 		}
 	}
 }
