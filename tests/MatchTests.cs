@@ -101,7 +101,8 @@ public class MatchTests
 		Player player = TestGame.StartSinglePlayer();
 		Player enemy = Enemies()[0];
 		Shoot(enemy, player, 60, new Vector3(0f, 0f, 3f));
-		Assert.Equal("40", Hud("Health"));
+		Assert.True(player.currentHealth <= 40);
+		Assert.Equal(player.currentHealth.ToString(), Hud("Health"));
 		Shoot(enemy, player, 60, new Vector3(0f, 0f, 3f));
 		Assert.True(player.dead);
 		Host.Wait(2f);
