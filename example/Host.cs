@@ -94,6 +94,9 @@ public static class Host
 			Slider slider = go.GetComponent<Slider>();
 			if (slider != null)
 				output.WriteLine("[slider " + go.name + ": " + slider.value.ToString("0.##", CultureInfo.InvariantCulture) + "]");
+			Image image = go.GetComponent<Image>();
+			if (image != null && image.enabled && image.sprite != null && go.transform.parent.GetComponent<Button>() == null)
+				output.WriteLine("[image " + go.name + ": " + image.sprite.name + "]");
 			Text text = go.GetComponent<Text>();
 			if (text != null && text.enabled && text.text != string.Empty && go.transform.parent.GetComponent<Button>() == null)
 				output.WriteLine(go.name + ": " + text.text);
