@@ -48,6 +48,8 @@ public static class Program
 				Console.WriteLine("> " + line);
 				if (!Host.Execute(line, Console.Out))
 					break;
+				// Input reaches the game between frames, so each command is followed by one.
+				Host.Frame();
 			}
 			else if (lines.IsCompleted)
 			{

@@ -7,34 +7,30 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 /// <summary>
 /// The menu's jobs through the scene as the example builds it: first run, the profile on the main
 /// menu, the loadout, the stats panel, the showroom and the back button.
 /// </summary>
 public class MenuTests : IDisposable
 {
+	readonly string prefs = Path.GetTempFileName();
+
 	public MenuTests()
 	{
-		PlayerPrefs.path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".txt");
-		Scenes.Register();
+		PlayerPrefs.path = prefs;
 	}
 
 	public void Dispose()
 	{
-		File.Delete(PlayerPrefs.path);
+		File.Delete(prefs);
 	}
 
 	/// <summary>
 	/// Starts the program afresh with the saved prefs, as a restart does.
 	/// </summary>
-	static void Start()
+	void Start()
 	{
-		Engine.Reset();
-		LobbyManager.s_Singleton = null;
-		SceneManager.LoadScene(Scenes.Menu);
-		Host.Wait(0.1f);
+		TestGame.Start(prefs);
 	}
 
 	static GameObject Active(string name)
