@@ -64,6 +64,10 @@ public class MatchTests
 		Assert.Equal(1, Saver.getScore("MediumWins"));
 
 		Host.Wait(4.5f);
+		Assert.True(Host.Click("Leaderboard"));
+		Assert.Single(Social.leaderboards[GameUtils.GetLeaderboardName(GameUtils.Map.CARNAGE, GameUtils.DifficultyType.MEDIUM)]);
+		// No ad is ready, so the ad buttons stay hidden.
+		Assert.False(GameObject.Find("DoubleXP"));
 		Host.Click("Play Again");
 		Host.Wait(0.5f);
 		Assert.Equal("3", Hud("Enemies"));
