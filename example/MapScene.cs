@@ -53,15 +53,15 @@ public static class MapScene
 		Wall(new Vector3(0f, 1f, -20f), new Vector3(40f, 2f, 1f));
 		Wall(new Vector3(20f, 1f, 0f), new Vector3(1f, 2f, 40f));
 		Wall(new Vector3(-20f, 1f, 0f), new Vector3(1f, 2f, 40f));
-		Wall(new Vector3(-5f, 1f, 3f), new Vector3(3f, 2f, 0.5f));
-		Wall(new Vector3(5f, 1f, 3f), new Vector3(3f, 2f, 0.5f));
+		Wall(new Vector3(-10f, 1f, 4f), new Vector3(3f, 2f, 0.5f));
+		Wall(new Vector3(10f, 1f, 4f), new Vector3(3f, 2f, 0.5f));
 		Wall(new Vector3(0f, 1f, 11f), new Vector3(3f, 2f, 0.5f));
 
-		Point("sp", "SpawnPoint", new Vector3(0f, 0f, -15f));
+		Point("sp", "SpawnPoint", new Vector3(0f, 0f, -4f));
 		foreach (Vector3 position in new[] { new Vector3(-15f, 0f, -15f), new Vector3(15f, 0f, -15f), new Vector3(-15f, 0f, 15f), new Vector3(15f, 0f, 15f) })
 			Point("SpawnPoint", "SpawnPoint", position).AddComponent<NetworkStartPosition>();
 		int number = 0;
-		foreach (Vector3 position in new[] { new Vector3(-5f, 0f, 4f), new Vector3(5f, 0f, 4f), new Vector3(0f, 0f, 12f), new Vector3(-12f, 0f, 12f), new Vector3(12f, 0f, 12f) })
+		foreach (Vector3 position in new[] { new Vector3(-10f, 0f, 5f), new Vector3(10f, 0f, 5f), new Vector3(0f, 0f, 12f), new Vector3(-14f, 0f, 12f), new Vector3(14f, 0f, 12f) })
 		{
 			SphereCollider cover = Build.Sphere("CoverPoint" + ++number, null, position, 0.3f, true, "EnemyCoverPoint");
 			cover.gameObject.layer = Prefabs.IgnoreRaycastLayer;
