@@ -20,6 +20,7 @@ public class MatchTests
 	/// </summary>
 	static void Shoot(Player shooter, Player victim, int damage, Vector3 offset)
 	{
+		victim.transform.position = new Vector3(0f, 0f, -8f);
 		shooter.transform.position = victim.transform.position + offset;
 		Projectile bullet = ObjectPool.instance.GetObjectForType("Bullet", false).GetComponent<Projectile>();
 		bullet.transform.position = shooter.transform.position + Vector3.up;
@@ -51,9 +52,15 @@ public class MatchTests
 
 		foreach (Player enemy in Enemies())
 		{
-			player.transform.position = enemy.transform.position + enemy.transform.forward * 1.2f;
-			Host.Click("Melee");
-			Host.Wait(0.8f);
+			// Enemies that fight back could win first; the player is kept alive for this.
+			for (int tries = 0; tries < 5 && !enemy.dead; tries++)
+			{
+				player.refillHealth();
+				player.transform.position = enemy.transform.position + new Vector3(0f, 0f, -1.2f);
+				player.transform.rotation = Quaternion.identity;
+				Host.Click("Melee");
+				Host.Wait(0.8f);
+			}
 		}
 		Assert.Equal("0", Hud("Enemies"));
 		Assert.StartsWith("You Won in ", Hud("Result"));
@@ -80,6 +87,12 @@ public class MatchTests
 	{
 		Player player = TestGame.StartSinglePlayer();
 		Player[] enemies = Enemies();
+		// The enemies stand still, so that only the distance decides.
+		foreach (Player enemy in enemies)
+		{
+			enemy.GetComponent<Enemy>().enabled = false;
+			enemy.GetComponent<UnityEngine.AI.NavMeshAgent>().enabled = false;
+		}
 
 		Vector3 close = new Vector3(0f, 0f, -1.5f);
 		Shoot(player, enemies[0], 10, close);
