@@ -71,6 +71,7 @@ public class MatchTests
 		Assert.Equal(1, Saver.getScore("MediumWins"));
 
 		Host.Wait(4.5f);
+		Assert.Contains("YOUR_FRAG_SLAYER_ACHIEVEMENT_ID", Social.achievements.Keys);
 		Assert.True(Host.Click("Leaderboard"));
 		Assert.Single(Social.leaderboards[GameUtils.GetLeaderboardName(GameUtils.Map.CARNAGE, GameUtils.DifficultyType.MEDIUM)]);
 		// No ad is ready, so the ad buttons stay hidden.
