@@ -9,7 +9,7 @@ using UnityEngine.UI;
 /// </summary>
 public static partial class MenuScene
 {
-	public static void Build()
+	public static void Create()
 	{
 		RankManager rankManager = Build.Add<RankManager>("RankManager", null);
 		rankManager.ranks = new[]
@@ -41,7 +41,7 @@ public static partial class MenuScene
 		lobby.infoPanel = Build.Panel("InfoPanel", canvas, false).gameObject.AddComponent<LobbyInfoPanel>();
 		lobby.infoPanel.infoText = Build.Text("Info", lobby.infoPanel.transform);
 		lobby.infoPanel.singleButton = Build.Button("InfoButton", lobby.infoPanel.transform, "OK");
-		lobby.infoPanel.buttonText = lobby.infoPanel.singleButton.GetComponentInChildren<Text>();
+		lobby.infoPanel.buttonText = lobby.infoPanel.singleButton.transform.Find("Text").GetComponent<Text>();
 
 		lobby.countdownPanel = Build.Panel("CountdownPanel", canvas, false).gameObject.AddComponent<LobbyCountdownPanel>();
 		lobby.countdownPanel.UIText = Build.Text("Countdown", lobby.countdownPanel.transform);

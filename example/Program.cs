@@ -39,7 +39,7 @@ public static class Program
 		reader.IsBackground = true;
 		reader.Start();
 
-		Host.Frame();
+		Host.Wait(0.1f);
 		while (true)
 		{
 			string line;
@@ -48,6 +48,8 @@ public static class Program
 				Console.WriteLine("> " + line);
 				if (!Host.Execute(line, Console.Out))
 					break;
+				// Input reaches the game between frames, so each command is followed by one.
+				Host.Frame();
 			}
 			else if (lines.IsCompleted)
 			{

@@ -34,6 +34,13 @@ namespace UnityEngine.Networking
 		public override string ToString() { return Value.ToString(); }
 	}
 
+	/// <summary>
+	/// Marks where game players start; they take the start positions in turn.
+	/// </summary>
+	public class NetworkStartPosition : Behaviour
+	{
+	}
+
 	public partial class NetworkConnection
 	{
 		public int connectionId;
@@ -428,13 +435,22 @@ namespace UnityEngine.Networking
 			loadingScene = null;
 			if (sceneName == playScene && isNetworkActive)
 			{
+				NetworkStartPosition[] starts = Engine.Objects.Select(go => go.GetComponent<NetworkStartPosition>()).Where(start => start != null).ToArray();
 				foreach (NetworkLobbyPlayer lobbyPlayer in lobbySlots.Where(p => NetworkServer.active || p.isLocalPlayer).ToArray())
 				{
 					NetworkConnection conn = lobbyPlayer.connectionToClient;
 					bool local = lobbyPlayer.isLocalPlayer;
 					GameObject gamePlayer = NetworkServer.active ? OnLobbyServerCreateGamePlayer(conn, 0) : null;
 					if (gamePlayer == null)
+					{
 						gamePlayer = Instantiate(gamePlayerPrefab);
+						if (starts.Length > 0)
+						{
+							Transform start = starts[lobbyPlayer.slot % starts.Length].transform;
+							gamePlayer.transform.position = start.position;
+							gamePlayer.transform.rotation = start.rotation;
+						}
+					}
 					if (NetworkServer.active)
 						OnLobbyServerSceneLoadedForPlayer(lobbyPlayer.gameObject, gamePlayer);
 					NetworkServer.Spawn(gamePlayer, conn, local);
