@@ -55,22 +55,29 @@ namespace UnityEngine.Networking
 			return true;
 		}
 
-		async void Receive(UdpClient listening)
+		/// <summary>
+		/// Receives on a background thread until the socket is closed.
+		/// </summary>
+		void Receive(UdpClient listening)
 		{
-			try
+			NetworkManager.Background(() =>
 			{
-				while (true)
+				try
 				{
-					UdpReceiveResult result = await listening.ReceiveAsync();
-					received.Enqueue((result.RemoteEndPoint.Address.ToString(), Encoding.UTF8.GetString(result.Buffer)));
+					IPEndPoint from = null;
+					while (true)
+					{
+						byte[] data = listening.Receive(ref from);
+						received.Enqueue((from.Address.ToString(), Encoding.UTF8.GetString(data)));
+					}
 				}
-			}
-			catch (ObjectDisposedException)
-			{
-			}
-			catch (SocketException)
-			{
-			}
+				catch (ObjectDisposedException)
+				{
+				}
+				catch (SocketException)
+				{
+				}
+			});
 		}
 
 		public void StopBroadcast()
