@@ -48,8 +48,14 @@ public class Player : NetworkBehaviour {
 		throwableAmmo = maxThrowables;
 	}
 
+	/// <summary>
+	/// A player is spawned once its level is loaded, so it counts as ready from here.
+	/// </summary>
 	public override void OnStartClient() {
 		GameManager.RegisterPlayer(netId.ToString(), this);
+		if (!isEnemy) {
+			CmdPlayerReady(gameObject.name);
+		}
 	}
 
 	public override void OnStartLocalPlayer() {
@@ -67,11 +73,9 @@ public class Player : NetworkBehaviour {
 	}
 
 	/// <summary>
-	/// Tells the others that this player's level is loaded, then waits until every player of the
-	/// match is, and starts the game.
+	/// Waits until every player of the match is ready, and starts the game.
 	/// </summary>
 	IEnumerator WaitForEveryoneReady() {
-		CmdPlayerReady(gameObject.name);
 		while (GameManager.Instance == null || UIManager.Instance == null || GameManager.readyPlayers.Count < NetworkPlayerCounter.numberOfPlayers) {
 			yield return null;
 		}
@@ -154,7 +158,9 @@ public class Player : NetworkBehaviour {
 			Saver.saveScore("Deaths", Saver.getScore("Deaths") + 1);
 			UIManager.Instance.showRespawningPanel(respawnTime, GameManager.goname, GameManager.kills, GameManager.deaths);
 		}
-		if (isServer) {
+		// Nothing is replicated, so each process brings its own player back, and the host the
+		// others.
+		if (isServer || isLocalPlayer) {
 			StartCoroutine(Respawn());
 		}
 	}

@@ -159,9 +159,9 @@ public class LanTests : IDisposable
 		writer.WriteLine("ready 1");
 		Until(() => Active("CountdownPanel") != null);
 		Assert.StartsWith("Match Starting in", Texts("Countdown")[0]);
-		Assert.Equal(2, NetworkPlayerCounter.numberOfPlayers);
 		Host.Wait(6f);
 		Assert.Equal(Scenes.Maps[0], SceneManager.GetActiveScene().name);
+		Assert.Equal(2, NetworkPlayerCounter.numberOfPlayers);
 		Assert.Matches("^ready [0-9]+ 1$", reader.ReadLine());
 		Assert.Equal("scene " + Scenes.Maps[0], reader.ReadLine());
 		Assert.Equal(new[] { true, false }, Players().Select(player => player.isLocalPlayer));

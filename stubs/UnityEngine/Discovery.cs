@@ -60,6 +60,7 @@ namespace UnityEngine.Networking
 		/// </summary>
 		void Receive(UdpClient listening)
 		{
+			ConcurrentQueue<(string, string)> queue = received;
 			NetworkManager.Background(() =>
 			{
 				try
@@ -68,7 +69,7 @@ namespace UnityEngine.Networking
 					while (true)
 					{
 						byte[] data = listening.Receive(ref from);
-						received.Enqueue((from.Address.ToString(), Encoding.UTF8.GetString(data)));
+						queue.Enqueue((from.Address.ToString(), Encoding.UTF8.GetString(data)));
 					}
 				}
 				catch (ObjectDisposedException)
@@ -85,6 +86,8 @@ namespace UnityEngine.Networking
 			if (socket != null)
 				socket.Close();
 			socket = null;
+			// What the stopped listener had received but not handed on is dropped.
+			received = new ConcurrentQueue<(string, string)>();
 			isServer = isClient = running = false;
 		}
 

@@ -261,8 +261,8 @@ namespace UnityEngine.Networking
 	/// <summary>
 	/// Gives each connection a lobby player, and tells each remote client about every one; once
 	/// every one is ready and there are at least minPlayers, OnLobbyServerPlayersReady changes to
-	/// playScene in the host and its clients, where each connection gets its game player (a client
-	/// makes only its own). The host sends "player ID SLOT READY YOURS", "ready ID READY",
+	/// playScene in the host and its clients, where each process makes a game player for every
+	/// lobby player (the local one is its own; the others stand still, as nothing is replicated). The host sends "player ID SLOT READY YOURS", "ready ID READY",
 	/// "leave ID" and "scene NAME"; a client sends "ready READY".
 	/// </summary>
 	public partial class NetworkLobbyManager : NetworkManager
@@ -436,7 +436,7 @@ namespace UnityEngine.Networking
 			if (sceneName == playScene && isNetworkActive)
 			{
 				NetworkStartPosition[] starts = Engine.Objects.Select(go => go.GetComponent<NetworkStartPosition>()).Where(start => start != null).ToArray();
-				foreach (NetworkLobbyPlayer lobbyPlayer in lobbySlots.Where(p => NetworkServer.active || p.isLocalPlayer).ToArray())
+				foreach (NetworkLobbyPlayer lobbyPlayer in lobbySlots.ToArray())
 				{
 					NetworkConnection conn = lobbyPlayer.connectionToClient;
 					bool local = lobbyPlayer.isLocalPlayer;

@@ -235,12 +235,10 @@ namespace Prototype.NetworkLobby
         }
 
         /// <summary>
-        /// Everyone is ready: the player count is fixed for the match, and after the countdown
-        /// (none in single player) the map loads.
+        /// Everyone is ready: after the countdown (none in single player) the map loads.
         /// </summary>
         public override void OnLobbyServerPlayersReady()
         {
-            NetworkPlayerCounter.numberOfPlayers = lobbySlots.Count;
             if (singlePlayer)
             {
                 ServerChangeScene(playScene);
@@ -281,7 +279,7 @@ namespace Prototype.NetworkLobby
         }
 
         /// <summary>
-        /// In the match the menu is hidden, and back leaves the match.
+        /// In the match the menu is hidden, back leaves the match, and the player count is fixed.
         /// </summary>
         public override void OnLobbyClientSceneChanged(NetworkConnection conn)
         {
@@ -289,6 +287,7 @@ namespace Prototype.NetworkLobby
             {
                 return;
             }
+            NetworkPlayerCounter.numberOfPlayers = lobbySlots.Count;
             ChangeTo(null);
             backButton.gameObject.SetActive(false);
             backDelegate = NetworkServer.active ? (BackButtonDelegate)StopHostClbk : StopClientClbk;
