@@ -252,4 +252,38 @@ public class LanTests : IDisposable
 		Assert.Empty(Texts("ServerInfo"));
 		Assert.NotNull(Active("NoServerFound"));
 	}
+
+	[Fact]
+	public void HostMatchTimesTheRoundAndScoresItsKillsUntilExit()
+	{
+		var (socket, reader, writer) = JoinHost();
+		Until(() => Lobby.lobbySlots.Count == 2);
+		Lobby.roundTimeInSeconds = 3;
+		Host.Click("Ready");
+		writer.WriteLine("ready 1");
+		Until(() => SceneManager.GetActiveScene().name == Scenes.Maps[0] && GameManager.everyoneReady);
+		Assert.Empty(GameObject.FindGameObjectsWithTag("Enemy"));
+		Host.Wait(1.1f);
+		Assert.Equal("0:2", Texts("Enemies")[0]);
+
+		Player host = GameManager.localPlayer;
+		Player guest = Players().Single(player => !player.isLocalPlayer);
+		guest.TakeDamage(500, host.name, GameManager.killType.NORMALKILL);
+		Assert.Null(Active("RespawnPanel"));
+		host.TakeDamage(500, guest.name, GameManager.killType.NORMALKILL);
+		Assert.NotNull(Active("RespawnPanel"));
+		Assert.Null(Active("Exit"));
+		Assert.Equal(new[] { "1", "1" }, Texts("Kills"));
+		Assert.Contains("Ann", Texts("Name"));
+		Assert.Equal(GameManager.XPNormalKill, GameManager.xps[host.name]);
+
+		Host.Wait(2f);
+		Assert.Equal("0:0", Texts("Enemies")[0]);
+		Assert.Equal(new[] { "0", "0" }, Texts("Total"));
+		Host.Click("Exit");
+		Host.Wait(0.1f);
+		Assert.Equal(Scenes.Menu, SceneManager.GetActiveScene().name);
+		Assert.NotNull(Active("MainMenuPanel"));
+		socket.Close();
+	}
 }
