@@ -71,7 +71,6 @@ namespace UnityEngine
 
 		public static void Log(object message) { output.WriteLine(message); }
 		public static void LogError(object message) { output.WriteLine("Error: " + message); }
-		public static void LogWarning(object message) { output.WriteLine("Warning: " + message); }
 		public static void LogException(Exception exception) { output.WriteLine("Exception: " + exception); }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 	}
@@ -147,8 +146,6 @@ namespace UnityEngine
 		}
 
 		public static void SetInt(string key, int value) { SetString(key, value.ToString(CultureInfo.InvariantCulture)); }
-
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 	}
 
 	public class AudioClip : Object
@@ -200,7 +197,6 @@ namespace UnityEngine
 		public List<string> triggers = new List<string>();
 
 		public void SetFloat(string name, float value) { floats[name] = value; }
-		public float GetFloat(string name) { float value; return floats.TryGetValue(name, out value) ? value : 0f; }
 		public void SetTrigger(string name) { triggers.Add(name); }
 		public void SetBool(string name, bool value) { floats[name] = value ? 1f : 0f; }
 	}

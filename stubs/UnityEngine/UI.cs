@@ -10,7 +10,6 @@ namespace UnityEngine
 	public class RectTransform : Transform
 	{
 		public Vector2 sizeDelta;
-		public Vector2 anchoredPosition;
 	}
 
 	/// <summary>
@@ -24,7 +23,6 @@ namespace UnityEngine
 	{
 		public float alphaValue = 1f;
 		public bool interactable = true;
-		public bool blocksRaycasts = true;
 
 		public float alpha { get { return alphaValue; } set { alphaValue = Mathf.Clamp01(value); } }
 	}
@@ -44,7 +42,6 @@ namespace UnityEngine.Events
 		List<UnityAction> listeners = new List<UnityAction>();
 
 		public void AddListener(UnityAction call) { listeners.Add(call); }
-		public void RemoveListener(UnityAction call) { listeners.Remove(call); }
 		public void RemoveAllListeners() { listeners.Clear(); }
 
 		/// <summary>
@@ -71,7 +68,6 @@ namespace UnityEngine.Events
 		List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
 
 		public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
 		public void RemoveAllListeners() { listeners.Clear(); }
 
 		public void Invoke(T0 arg0)
