@@ -33,7 +33,7 @@ public class Player : NetworkBehaviour {
 
 	[Header("Throwables")]
 	public int maxThrowables = 3;
-	public float throwSpeed = 8f;
+	public float throwSpeed = 3f;
 	private int throwableAmmo;
 	private C4Explode placedC4;
 

@@ -141,4 +141,36 @@ public class MatchTests
 		Assert.Equal(player.maxHealth, player.currentHealth);
 		Assert.Contains(GameObject.FindGameObjectsWithTag("SpawnPoint"), point => point.transform.position == player.transform.position);
 	}
+
+	[Fact]
+	public void GrenadesAndTheBlastedC4KillByExplosion()
+	{
+		Player player = TestGame.StartSinglePlayer();
+		Player[] enemies = Enemies();
+		foreach (Player enemy in enemies)
+		{
+			enemy.GetComponent<Enemy>().enabled = false;
+			enemy.GetComponent<UnityEngine.AI.NavMeshAgent>().enabled = false;
+		}
+		player.transform.rotation = Quaternion.identity;
+
+		player.transform.position = enemies[0].transform.position + new Vector3(0f, 0f, -6f);
+		Host.Click("Grenade");
+		Assert.Equal("2", Hud("Throwables"));
+		// Two seconds to the blast, slowed by an enemy's first sight of the player.
+		Host.Wait(7f);
+		Assert.True(enemies[0].dead);
+
+		Saver.saveThrowableWeapon("C4");
+		player.transform.position = enemies[1].transform.position + new Vector3(0f, 0f, -3f);
+		Host.Click("Grenade");
+		Host.Wait(0.5f);
+		Assert.False(enemies[1].dead);
+		Assert.True(Host.Click("Blast"));
+		Host.Wait(0.5f);
+		Assert.True(enemies[1].dead);
+		Assert.False(GameObject.Find("Blast"));
+		Assert.Equal(2, Saver.getScore("KillsFrag"));
+		Assert.Equal(2 * GameManager.XPExplosionKill, Saver.getScore("xp"));
+	}
 }
