@@ -9,6 +9,15 @@ public class MatchTests
 		return GameObject.FindGameObjectsWithTag("Enemy").Select(enemy => enemy.GetComponent<Player>()).ToArray();
 	}
 
+	static void HoldStill(Player[] enemies)
+	{
+		foreach (Player enemy in enemies)
+		{
+			enemy.GetComponent<Enemy>().enabled = false;
+			enemy.GetComponent<UnityEngine.AI.NavMeshAgent>().enabled = false;
+		}
+	}
+
 	static string Hud(string name)
 	{
 		return Engine.Objects.First(go => go.name == name).GetComponent<UnityEngine.UI.Text>().text;
@@ -89,11 +98,7 @@ public class MatchTests
 		Player player = TestGame.StartSinglePlayer();
 		Player[] enemies = Enemies();
 		// The enemies stand still, so that only the distance decides.
-		foreach (Player enemy in enemies)
-		{
-			enemy.GetComponent<Enemy>().enabled = false;
-			enemy.GetComponent<UnityEngine.AI.NavMeshAgent>().enabled = false;
-		}
+		HoldStill(enemies);
 
 		Vector3 close = new Vector3(0f, 0f, -1.5f);
 		Shoot(player, enemies[0], 10, close);
@@ -147,11 +152,7 @@ public class MatchTests
 	{
 		Player player = TestGame.StartSinglePlayer();
 		Player[] enemies = Enemies();
-		foreach (Player enemy in enemies)
-		{
-			enemy.GetComponent<Enemy>().enabled = false;
-			enemy.GetComponent<UnityEngine.AI.NavMeshAgent>().enabled = false;
-		}
+		HoldStill(enemies);
 		player.transform.rotation = Quaternion.identity;
 
 		player.transform.position = enemies[0].transform.position + new Vector3(0f, 0f, -6f);
