@@ -31,7 +31,7 @@ public static class Host
 			Frame();
 	}
 
-	static T FindActive<T>(string name, Func<T, bool> matches) where T : Component
+	static T FindActive<T>(Func<T, bool> matches) where T : Component
 	{
 		return Engine.Objects.Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<T>()).FirstOrDefault(matches);
 	}
@@ -47,7 +47,7 @@ public static class Host
 	/// </summary>
 	public static bool Click(string name)
 	{
-		Button button = FindActive<Button>(name, b => b.enabled && b.interactable && (b.name == name || Label(b) == name));
+		Button button = FindActive<Button>(b => b.enabled && b.interactable && (b.name == name || Label(b) == name));
 		if (button == null)
 		{
 			Console.WriteLine("no active button " + name);
@@ -59,7 +59,7 @@ public static class Host
 
 	public static bool Type(string name, string text)
 	{
-		InputField field = FindActive<InputField>(name, f => f.name == name);
+		InputField field = FindActive<InputField>(f => f.name == name);
 		if (field == null)
 		{
 			Console.WriteLine("no active input field " + name);
@@ -71,7 +71,7 @@ public static class Host
 
 	public static bool Slide(string name, float value)
 	{
-		Slider slider = FindActive<Slider>(name, s => s.name == name);
+		Slider slider = FindActive<Slider>(s => s.name == name);
 		if (slider == null)
 		{
 			Console.WriteLine("no active slider " + name);
