@@ -107,10 +107,7 @@ public static partial class MenuScene
 			Build.Button("Hat" + i, clothesScreen, customizer.hats[i].displayName, () => menu.SetHat(hat));
 		}
 
-		Build.Button("Customize", lobby.mainMenuPanel, "Customize", () =>
-		{
-			lobby.ChangeTo(panel);
-			lobby.backDelegate = lobby.BackFromSinglePlayerClbk;
-		});
+		Build.Button("CloseCustomization", panel, "Close", () => panel.gameObject.SetActive(false));
+		Build.Button("Customize", lobby.mainMenuPanel, "Customize", () => panel.gameObject.SetActive(true));
 	}
 }

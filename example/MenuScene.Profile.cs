@@ -83,7 +83,8 @@ public static partial class MenuScene
 		stats.killsShotgun = Build.Text("KillsShotgun", panel);
 		stats.killsMelee = Build.Text("KillsMelee", panel);
 		stats.killsGrenade = Build.Text("KillsGrenade", panel);
-		Build.Button("Stats", lobby.mainMenuPanel, "Stats", () => lobby.ChangeTo(panel), () => lobby.backDelegate = lobby.BackFromSinglePlayerClbk);
+		Build.Button("CloseStats", panel, "Close", () => panel.gameObject.SetActive(false));
+		Build.Button("Stats", lobby.mainMenuPanel, "Stats", () => panel.gameObject.SetActive(true));
 	}
 
 	/// <summary>
@@ -106,7 +107,8 @@ public static partial class MenuScene
 		showroom.MainCamera = GameObject.Find("MainCamera");
 		Build.Button("ShowRifles", panel, "Rifles", showroom.ShowAssaultRifles);
 		Build.Button("ShowHandguns", panel, "Handguns", showroom.ShowHandguns);
-		Build.Button("Showroom", lobby.mainMenuPanel, "Showroom", () => lobby.ChangeTo(panel), () => lobby.backDelegate = lobby.BackFromSinglePlayerClbk);
+		Build.Button("CloseShowroom", panel, "Close", () => panel.gameObject.SetActive(false));
+		Build.Button("Showroom", lobby.mainMenuPanel, "Showroom", () => panel.gameObject.SetActive(true));
 	}
 
 	/// <summary>

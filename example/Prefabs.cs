@@ -196,14 +196,24 @@ public static class Prefabs
 			bullet.gameObject.AddComponent<Projectile>();
 			return bullet.gameObject;
 		}));
-		prefabs.Add(Make("Shell", () => Build.Add<PoolObjectAfterTime>("Shell", null).gameObject));
+		prefabs.Add(Make("Shell", () =>
+		{
+			GameObject shell = Build.Object("Shell", null);
+			shell.AddComponent<PoolObjectAfterTime>().timeInSeconds = 2f;
+			return shell;
+		}));
 		prefabs.Add(Make("Explosion", () =>
 		{
 			GameObject explosion = Build.Object("Explosion", null, typeof(ParticleSystem), typeof(AudioSource));
 			explosion.AddComponent<PoolObjectAfterTime>().timeInSeconds = 2f;
 			return explosion;
 		}));
-		prefabs.Add(Make("PlasterImpact", () => Build.Add<PoolObjectAfterTime>("PlasterImpact", null).gameObject));
+		prefabs.Add(Make("PlasterImpact", () =>
+		{
+			GameObject impact = Build.Object("PlasterImpact", null);
+			impact.AddComponent<PoolObjectAfterTime>().timeInSeconds = 2f;
+			return impact;
+		}));
 		prefabs.Add(Make("Grenade", () =>
 		{
 			SphereCollider grenade = Build.Sphere("Grenade", null, Vector3.zero, 0.15f, false);

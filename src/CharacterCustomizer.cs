@@ -175,8 +175,7 @@ public class CharacterCustomizer : MonoBehaviour {
             // tee in its own slot.
             case TopType.HALFSLEEVE:
                 SetSlot(snTorso, sTorsoTee);
-                // HexToColor needs a saved tone of at least six hex digits, so SaveSkinTone must
-                // have run before a half sleeve or no top is chosen.
+                // The saved tone is the one CreateMale saved for the avatar, or the one picked since.
                 AddOverlay(snTorso, ovTorso, HexToColor(Saver.getSkinTone()));
                 SetSlot(snTee, clothesTop.slotName);
                 AddOverlay(snTee, clothesTop.textureNames[0]);
@@ -453,8 +452,10 @@ void SetBodyMass()
         UMAData.UMARecipe umaRecipe = umaDynamicAvatar.umaData.umaRecipe;
         umaRecipe.SetRace(raceLibrary.GetRace("HumanMale"));
 
-        // Index 4 must exist in skinTones, or creating a character throws.
+        // Index 4 must exist in skinTones, or creating a character throws. It counts as saved
+        // until another tone is picked.
         tempSkinTone = skinTones[4];
+        SaveSkinTone();
 
         #region clothing
 

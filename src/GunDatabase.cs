@@ -20,7 +20,7 @@ public class GunDatabase : MonoBehaviour {
 	}
 
 	public bool isUnlocked(string gunName, int playersLevel){
-		return true;
+		return playersLevel >= LevelRequired(gunName);
 	}
 
 	public int LevelRequired(string gunName){

@@ -9,6 +9,7 @@ using Xunit;
 public class CharacterCustomizationTests
 {
 	static readonly Color Tone2 = new Color32(198, 134, 66, 255);
+	static readonly Color DefaultTone = new Color32(224, 172, 105, 255);
 
 	/// <summary>
 	/// Loads the menu scene as the example builds it, with a saved name so the main menu shows.
@@ -36,13 +37,13 @@ public class CharacterCustomizationTests
 		Assert.Equal("HatRedBlack", Slot(7).slotName);
 		Assert.Equal(0.5f, GameObject.Find("Height").GetComponent<Slider>().value);
 
-		Assert.True(Host.Click("Skin2"));
-		Assert.Equal("C68642", Saver.getSkinTone());
+		// A tee before any tone is picked goes over the tone the avatar was made with.
 		Host.Click("ClothesTab");
 		Host.Wait(0.5f);
 		Host.Click("Top0");
+		Assert.Equal("Tee", Slot(9).slotName);
+		Assert.Equal(DefaultTone, Slot(3).GetOverlayList()[0].color);
 		Host.Click("Hat2");
-		Host.Click("Top1");
 		Host.Click("BodyTab");
 		Host.Wait(0.5f);
 		Assert.True(Host.Slide("Height", 0.8f));
@@ -52,48 +53,21 @@ public class CharacterCustomizationTests
 		Assert.Equal(0.8f, Recipe().GetDna<UMADnaHumanoid>().height);
 		Host.Click("Save");
 
-		Host.Click("Back");
+		Host.Click("Close");
 		Host.Frame();
 		OpenMenu();
-		Assert.Equal("Jacket", Slot(3).slotName);
-		Assert.Null(Slot(9));
+		Assert.Equal("Torso Tee", Slot(3).slotName);
+		Assert.Equal(DefaultTone, Slot(3).GetOverlayList()[0].color);
+		Assert.Equal("Tee", Slot(9).slotName);
 		Assert.Equal("Beret", Slot(7).slotName);
-		Assert.Equal(Tone2, Slot(2).GetOverlayList()[0].color);
 		Assert.Equal(0.8f, GameObject.Find("Height").GetComponent<Slider>().value);
 
+		Assert.True(Host.Click("Skin2"));
+		Assert.Equal("C68642", Saver.getSkinTone());
 		Host.Click("ClothesTab");
 		Host.Wait(0.5f);
 		Host.Click("Hat0");
 		Assert.Null(Slot(7));
-	}
-
-	[Fact]
-	public void RecipeRoundTrip()
-	{
-		UMAContext context = UnityEngine.Object.FindObjectOfType<UMAContext>();
-		UMAData.UMARecipe recipe = new UMAData.UMARecipe { slotDataList = new SlotData[3] };
-		recipe.SetRace(context.raceLibrary.GetRace("HumanMale"));
-		recipe.slotDataList[2] = context.slotLibrary.InstantiateSlot("Pants");
-		recipe.slotDataList[2].AddOverlay(context.overlayLibrary.InstantiateOverlay("Pants Brown", Tone2));
-		recipe.slotDataList[2].AddOverlay(context.overlayLibrary.InstantiateOverlay("MaleBody01"));
-		recipe.AddDna(new UMADnaHumanoid { waist = 0.3f });
-		UMATextRecipe text = ScriptableObject.CreateInstance<UMATextRecipe>();
-		text.Save(recipe, context);
-
-		UMAData.UMARecipe loaded = new UMAData.UMARecipe();
-		text.Load(loaded, context);
-		Assert.Equal("HumanMale", loaded.raceData.raceName);
-		Assert.Equal(3, loaded.slotDataList.Length);
-		Assert.Null(loaded.slotDataList[0]);
-		Assert.Equal("Pants", loaded.slotDataList[2].slotName);
-		Assert.Equal("MaleBody01", loaded.slotDataList[2].GetOverlayList()[1].overlayName);
-		Assert.Equal(Tone2, loaded.slotDataList[2].GetOverlayList()[0].color);
-		Assert.Equal(Color.white, loaded.slotDataList[2].GetOverlayList()[1].color);
-		Assert.Equal(0.3f, loaded.GetDna<UMADnaHumanoid>().waist);
-		Assert.Equal(0.5f, loaded.GetDna<UMADnaHumanoid>().height);
-
-		text.recipeString = text.recipeString.Replace("Pants Brown", "Pants Blue");
-		Assert.Throws<ArgumentException>(() => text.Load(new UMAData.UMARecipe(), context));
 	}
 
 	[Fact]

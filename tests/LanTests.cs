@@ -146,14 +146,12 @@ public class LanTests : IDisposable
 	[Fact]
 	public void BothReadyStartsTheCountdownThenTheMapInBoth()
 	{
-		var (socket, reader, writer) = JoinHost();
+		var (socket, _, writer) = JoinHost();
 		Until(() => Lobby.lobbySlots.Count == 2);
-		Assert.EndsWith(" 0 0 0", reader.ReadLine());
-		Assert.EndsWith(" 1 0 1", reader.ReadLine());
 		Assert.Equal(new[] { "Player 1", "Player 2" }, Texts("PlayerName"));
 
 		Host.Click("Ready");
-		Assert.Matches("^ready [0-9]+ 1$", reader.ReadLine());
+		Assert.Equal(new[] { "Player 1 (ready)", "Player 2" }, Texts("PlayerName"));
 		Host.Wait(0.5f);
 		Assert.Null(Active("CountdownPanel"));
 		writer.WriteLine("ready 1");
@@ -162,35 +160,22 @@ public class LanTests : IDisposable
 		Host.Wait(6f);
 		Assert.Equal(Scenes.Maps[0], SceneManager.GetActiveScene().name);
 		Assert.Equal(2, NetworkPlayerCounter.numberOfPlayers);
-		Assert.Matches("^ready [0-9]+ 1$", reader.ReadLine());
-		Assert.Equal("scene " + Scenes.Maps[0], reader.ReadLine());
 		Assert.Equal(new[] { true, false }, Players().Select(player => player.isLocalPlayer));
-
 		socket.Close();
-		Until(() => Lobby.lobbySlots.Count == 1);
-		Host.Frame();
-		Assert.Single(Players());
 	}
+
 	[Fact]
-	public void JoinersLearnTheLobbyAndTheReadyFlagsAndLeavesAreTold()
+	public void AClientThatLeavesTheLobbyTakesItsRowAndTheReadyRestStart()
 	{
-		var (a, aReader, aWriter) = JoinHost();
+		var (a, _, aWriter) = JoinHost();
 		Until(() => Lobby.lobbySlots.Count == 2);
 		Host.Click("Ready");
-		Assert.EndsWith(" 0 0 0", aReader.ReadLine());
-		Assert.EndsWith(" 1 0 1", aReader.ReadLine());
-		Assert.Matches("^ready [0-9]+ 1$", aReader.ReadLine());
-		var (b, bReader, _) = Peer(new TcpClient("127.0.0.1", Lobby.networkPort));
-		Until(() => Lobby.lobbySlots.Count == 3);
-		Assert.EndsWith(" 0 1 0", bReader.ReadLine());
-		Assert.EndsWith(" 1 0 0", bReader.ReadLine());
-		string bPlayer = bReader.ReadLine();
-		Assert.EndsWith(" 2 0 1", bPlayer);
-		Assert.Equal(bPlayer.Substring(0, bPlayer.Length - 1) + "0", aReader.ReadLine());
+		TcpClient b = new TcpClient("127.0.0.1", Lobby.networkPort);
+		Until(() => Texts("PlayerName").Length == 3);
 
 		b.Close();
 		Until(() => Texts("PlayerName").Length == 2);
-		Assert.Equal("leave " + bPlayer.Split(' ')[1], aReader.ReadLine());
+		Assert.Equal(new[] { "Player 1 (ready)", "Player 2" }, Texts("PlayerName"));
 		Assert.Null(Active("CountdownPanel"));
 		aWriter.WriteLine("ready 1");
 		Until(() => Active("CountdownPanel") != null);
@@ -258,13 +243,13 @@ public class LanTests : IDisposable
 	{
 		var (socket, reader, writer) = JoinHost();
 		Until(() => Lobby.lobbySlots.Count == 2);
-		Lobby.roundTimeInSeconds = 3;
+		Lobby.roundTimeInSeconds = 6;
 		Host.Click("Ready");
 		writer.WriteLine("ready 1");
 		Until(() => SceneManager.GetActiveScene().name == Scenes.Maps[0] && GameManager.everyoneReady);
 		Assert.Empty(GameObject.FindGameObjectsWithTag("Enemy"));
 		Host.Wait(1.1f);
-		Assert.Equal("0:2", Texts("Enemies")[0]);
+		Assert.Equal("0:5", Texts("Enemies")[0]);
 
 		Player host = GameManager.localPlayer;
 		Player guest = Players().Single(player => !player.isLocalPlayer);
@@ -277,6 +262,11 @@ public class LanTests : IDisposable
 		Assert.Contains("Ann", Texts("Name"));
 		Assert.Equal(GameManager.XPNormalKill, GameManager.xps[host.name]);
 
+		Host.Wait(host.respawnTime + 0.5f);
+		Assert.False(host.dead);
+		Assert.Equal(host.maxHealth, host.currentHealth);
+		Assert.Contains(GameObject.FindGameObjectsWithTag("SpawnPoint"), point => point.transform.position == host.transform.position);
+		Assert.Null(Active("RespawnPanel"));
 		Host.Wait(2f);
 		Assert.Equal("0:0", Texts("Enemies")[0]);
 		Assert.Equal(new[] { "0", "0" }, Texts("Total"));

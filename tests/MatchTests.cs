@@ -134,20 +134,6 @@ public class MatchTests
 	}
 
 	[Fact]
-	public void InMultiplayerTheDeadRespawnAtASpawnPoint()
-	{
-		Player player = TestGame.StartSinglePlayer();
-		GameManager.multiplayer = true;
-		player.TakeDamage(500, player.name, GameManager.killType.NONE);
-		Assert.True(GameObject.Find("RespawnPanel").activeSelf);
-		Assert.Equal(1, GameManager.deaths[player.name]);
-		Host.Wait(player.respawnTime + 0.5f);
-		Assert.False(player.dead);
-		Assert.Equal(player.maxHealth, player.currentHealth);
-		Assert.Contains(GameObject.FindGameObjectsWithTag("SpawnPoint"), point => point.transform.position == player.transform.position);
-	}
-
-	[Fact]
 	public void GrenadesAndTheBlastedC4KillByExplosion()
 	{
 		Player player = TestGame.StartSinglePlayer();

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using Prototype.NetworkLobby;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -110,7 +109,8 @@ public class MenuTests : IDisposable
 		Host.Click("Stats");
 		for (int i = 0; i < totals.GetLength(0); i++)
 			Assert.Equal((i + 1).ToString(), TextOf(totals[i, 0]));
-		Host.Click("Back");
+		Host.Click("Close");
+		Start();
 		Assert.NotNull(Active("StatsSummary"));
 		Assert.Equal("1", TextOf("TerroristsKilled"));
 	}
@@ -131,8 +131,15 @@ public class MenuTests : IDisposable
 	public void LoadoutFillsTheProfileIconsAndSurvivesARestart()
 	{
 		Saver.saveName("Ann");
+		Saver.saveXP(0);
 		Start();
 		Host.Click("Primary");
+		Host.Click("Rifles");
+		Host.Frame();
+		Host.Click("M4");
+		Assert.NotNull(Active("WeaponSelectorWindow"));
+		Assert.Equal("Level 2 required", TextOf("Requirement"));
+		Saver.saveXP(5000);
 		Host.Click("Rifles");
 		Host.Frame();
 		Host.Click("M4");
@@ -192,22 +199,22 @@ public class MenuTests : IDisposable
 		Host.Click("Showroom");
 		Assert.Null(Camera.main);
 		Assert.NotNull(Active("WeaponCamera"));
-		Host.Click("Back");
+		Host.Click("Close");
 		Assert.NotNull(Camera.main);
 		Assert.Null(Active("WeaponCamera"));
 	}
 
 	[Fact]
-	public void BackLeavesEachPanelForTheMainMenu()
+	public void BackOrCloseLeavesEachPanelForTheMainMenu()
 	{
 		Saver.saveName("Ann");
 		Start();
-		foreach (string panel in new[] { "Single Player", "Stats", "Showroom" })
+		foreach (string[] panel in new[] { new[] { "Stats", "StatsPanel", "Close" }, new[] { "Single Player", "SinglePlayerPanel", "Back" }, new[] { "Showroom", "ShowroomPanel", "Close" }, new[] { "Customize", "CustomizationPanel", "Close" } })
 		{
-			LobbyManager.s_Singleton.backDelegate = null;
-			Host.Click(panel);
-			Assert.Null(Active("MainMenuPanel"));
-			Host.Click("Back");
+			Host.Click(panel[0]);
+			Assert.NotNull(Active(panel[1]));
+			Host.Click(panel[2]);
+			Assert.Null(Active(panel[1]));
 			Assert.NotNull(Active("MainMenuPanel"));
 			Assert.Null(Active("Back"));
 		}
