@@ -175,7 +175,7 @@ public class CharacterCustomizer : MonoBehaviour {
             // tee in its own slot.
             case TopType.HALFSLEEVE:
                 SetSlot(snTorso, sTorsoTee);
-                // The saved tone is the one CreateMale saved for the avatar, or the one picked since.
+                // The saved tone is CreateMale's, or the one picked since.
                 AddOverlay(snTorso, ovTorso, HexToColor(Saver.getSkinTone()));
                 SetSlot(snTee, clothesTop.slotName);
                 AddOverlay(snTee, clothesTop.textureNames[0]);
