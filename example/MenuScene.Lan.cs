@@ -19,7 +19,7 @@ public static partial class MenuScene
 		list.lobbyManager = lobby;
 		list.serverListRect = Build.Panel("ServerList", mainMenu.lobbyHostedGamesList);
 		list.noServerFound = Build.Text("NoServerFound", mainMenu.lobbyHostedGamesList, "no server found").gameObject;
-		GameObject entry = Build.Object("ServerEntry", null, typeof(RectTransform));
+		GameObject entry = Build.Object("ServerEntry", null, typeof(RectTransform), typeof(Image));
 		LobbyHostedGameEntry hostedGame = entry.AddComponent<LobbyHostedGameEntry>();
 		hostedGame.serverInfoText = Build.Text("ServerInfo", entry.transform);
 		hostedGame.slotInfo = Build.Text("SlotInfo", entry.transform);

@@ -71,7 +71,7 @@ public class C4Explode : MonoBehaviour {
 	                        float dist = (transform.position - hit.transform.position).magnitude; // calculate the distance from the grenade
 	                        // For example, with radius 5 and a target 2 units away, percent is
 	                        // 0.6, and 10 damage rounds to 6.
-	                        float percent = 1-(dist/radius); //1 at the center of the explosion, 0 at the maximum distance
+	                        float percent = Mathf.Clamp01(1-(dist/radius)); //1 at the center of the explosion, 0 at the maximum distance and beyond
 	                       
 	                            string playerName = hit.gameObject.name;
 	                            print ("grenadeexplode damage: " + grenadeDamage + " applying: " + Mathf.RoundToInt(grenadeDamage * percent));

@@ -288,6 +288,7 @@ public void InstantiateCharacter(CharacterCustomizationMenu menu) {
 public void DeleteCharacter()
 {
     Destroy(GO);
+    StopCoroutine("updateShape");
 
 
 }
@@ -309,8 +310,9 @@ void SetSlidersToDefault()
     UpperMuscle.value = umaDna.upperMuscle;
     UpperWeight.value = umaDna.upperWeight;
 
-    // Starts the polling loop; each call of this method starts one more loop.
-    StartCoroutine(updateShape());
+    // Starts the polling loop, in place of any loop started before.
+    StopCoroutine("updateShape");
+    StartCoroutine("updateShape");
 }
 
 void SetBodyMass()

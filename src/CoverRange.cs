@@ -55,11 +55,14 @@ public class CoverRange : MonoBehaviour
                 return coverPoint.position;
             }
         }
-        Transform randomCover = allCoverPoints[UnityEngine.Random.Range(0, allCoverPoints.Length)].transform;
-        while (!GameManager.Instance.IsCoverPointUnused(randomCover))
+        // Vector3.zero tells the caller that no point in the level is free.
+        GameObject[] unusedCoverPoints = System.Array.FindAll(allCoverPoints, coverPoint => GameManager.Instance.IsCoverPointUnused(coverPoint.transform));
+        if (unusedCoverPoints.Length == 0)
         {
-            randomCover = allCoverPoints[UnityEngine.Random.Range(0, allCoverPoints.Length)].transform;
+            return Vector3.zero;
         }
+        Transform randomCover = unusedCoverPoints[UnityEngine.Random.Range(0, unusedCoverPoints.Length)].transform;
+        GameManager.Instance.UsingACoverPoint(randomCover);
         currentCoverPoint = randomCover;
         return randomCover.position;
     }

@@ -42,6 +42,7 @@ public class Enemy : MonoBehaviour
     GunController gunController;
     Player thisPlayer;
     float initialSpeed;
+    int baseMeleeDamage;
     public Vector3 initialPosition;
     public Quaternion initialRotation;
     float initialPositionDistanceThreshold = 3f;
@@ -117,9 +118,13 @@ public class Enemy : MonoBehaviour
             WalkToPlayerLastPosition();
         }
     }
+    void Awake()
+    {
+        baseMeleeDamage = GetComponent<Player>().meleeCollider.GetComponent<MeleeHandler>().damage;
+    }
     /// <summary>
-    /// Scales melee damage by the global multiplier and clamps it to at least 1. For example, 10 *
-    /// 0.05 = 0.5 rounds to 0 and becomes 1.
+    /// Scales the enemy's own melee damage by the global multiplier and clamps it to at least 1.
+    /// For example, 10 * 0.05 = 0.5 rounds to 0 and becomes 1.
     /// </summary>
     public void InitializeEnemy(Transform player, int difficulty)
     {
@@ -127,7 +132,7 @@ public class Enemy : MonoBehaviour
         this.player = player;
         this.difficulty = difficulty;
         thisPlayer = GetComponent<Player>();
-        thisPlayer.meleeCollider.GetComponent<MeleeHandler>().damage = Mathf.RoundToInt(thisPlayer.meleeCollider.GetComponent<MeleeHandler>().damage * GameManager.bulletDamageMultiplier);
+        thisPlayer.meleeCollider.GetComponent<MeleeHandler>().damage = Mathf.RoundToInt(baseMeleeDamage * GameManager.bulletDamageMultiplier);
         if (thisPlayer.meleeCollider.GetComponent<MeleeHandler>().damage < 1)
             thisPlayer.meleeCollider.GetComponent<MeleeHandler>().damage = 1;
         // Start does nothing while player is null, so it is run again here once the player is
@@ -204,8 +209,9 @@ public class Enemy : MonoBehaviour
                 {
                     OnStateChange(EnemyStates.RAMPAGE);
                 }
-                // Zero agent velocity is taken as having arrived at the last known position.
-                if (pathfinder.velocity.magnitude == 0f) //If we've arrived at our last known position but didn't see the player
+                // A path that is computed and walked to its end is taken as having arrived at the
+                // last known position.
+                else if (!pathfinder.pathPending && pathfinder.remainingDistance <= pathfinder.stoppingDistance) //If we've arrived at our last known position but didn't see the player
                 {
                     OnStateChange(EnemyStates.UNAWARE);
                 }
@@ -248,14 +254,16 @@ public class Enemy : MonoBehaviour
                         {
                             OnStateChange(EnemyStates.RUNUNTILINSIGHT);
                         }
-                        OnStateChange(EnemyStates.STRAFETOCOVER);
+                        else
+                            OnStateChange(EnemyStates.STRAFETOCOVER);
                         break;
                     case 3:
                         if (!IsPlayerInSight())
                         {
                             OnStateChange(EnemyStates.RUNUNTILINSIGHT);
                         }
-                        OnStateChange(EnemyStates.RUNTOCOVER);
+                        else
+                            OnStateChange(EnemyStates.RUNTOCOVER);
                         break;
                     case 4:
                         target = coverRange.RandomCoverPoint();
@@ -439,6 +447,8 @@ public class Enemy : MonoBehaviour
                 break;
             case EnemyStates.LOOKFORPLAYER:
                 coverRange.NotUsingCover();
+                // The search looks again rather than trusting the last sight of the rampage.
+                rampageInSight = false;
                 if (EnemyVoice.instance.PlayVoice(audioSource, EnemyVoice.DialogueType.LookingForPlayer, gameObject.name))
                 {
                     speechBubble.ShowSpeechBubble(SpeechBubble.SpeechBubbleMode.LOOKINGFOR);
@@ -597,9 +607,9 @@ public class Enemy : MonoBehaviour
 
             pathfinder.SetDestination(appropriateCoverPoint);
             pathfinder.updateRotation = updateRotation;
-            // Waits until the agent's velocity drops to zero, treated as arrival at the cover
-            // point.
-            while (pathfinder.velocity.magnitude > 0f)
+            // Waits until the path is computed and walked to its end, treated as arrival at the
+            // cover point.
+            while (pathfinder.pathPending || pathfinder.remainingDistance > pathfinder.stoppingDistance)
             {
                 if (!updateRotation)
                 {//strafing away, always look at player

@@ -74,11 +74,14 @@ public class EnemyVoice : MonoBehaviour {
     public void SpeakForPlayerDeath(string killerName)
     {
         this.killerName = killerName;
-        // Delayed by 1 second. The killer is looked up by object name when the delay ends.
+        // Delayed by 1 second. The killer is looked up by object name when the delay ends, and
+        // says nothing if it is gone by then.
         Invoke("speadForDead", 1f);
     }
     void speadForDead(){
-        GameUtils.playSound(GetUniqueRandomAudioClip(AvailPlayerDied, PlayerDied), GameObject.Find(killerName).GetComponent<AudioSource>());
+        GameObject killer = GameObject.Find(killerName);
+        if (killer != null)
+            GameUtils.playSound(GetUniqueRandomAudioClip(AvailPlayerDied, PlayerDied), killer.GetComponent<AudioSource>());
     }
     public void SpeakForTerroristDeath()
     {
@@ -92,8 +95,9 @@ public class EnemyVoice : MonoBehaviour {
         {
             return false;
         }
-        // The shared timer is stamped before the type checks, so a call that plays nothing still
-        // delays every other voice.
+        // The shared timer is stamped before the type checks and put back when nothing plays, so
+        // only a played line delays every other voice.
+        float previousAudioTime = lastAudioTime;
         lastAudioTime = Time.time;
         switch (dialogueType)
         {
@@ -136,6 +140,7 @@ public class EnemyVoice : MonoBehaviour {
             default:
                 break;
         }
+        lastAudioTime = previousAudioTime;
         return false;
     }
 }

@@ -16,6 +16,7 @@ public class EnvironmentDamage : MonoBehaviour, IDamageable
 
         Vector3 euler = impactParticle.transform.eulerAngles;
         euler.Set(90f, impactParticle.transform.eulerAngles.y, impactParticle.transform.eulerAngles.z);
+        impactParticle.transform.eulerAngles = euler;
     }
 
     // Use this for initialization

@@ -17,7 +17,9 @@ public class FadeProjectorAfterTime : MonoBehaviour {
     {
         if (mat == null)
         {
-            mat = GetComponent<Projector>().material;
+            // Each projector fades its own copy, not the material that the decals share.
+            mat = new Material(GetComponent<Projector>().material);
+            GetComponent<Projector>().material = mat;
         }
 
         StartCoroutine(Fade());

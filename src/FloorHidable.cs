@@ -25,6 +25,7 @@ public class FloorHidable : MonoBehaviour {
 	public void BeTransparent(){
 	inRange=true;
 	lastTimeInRange=Time.time;
+	enabled=true;
 	ChangeMode(true,thisRenderer.material);
 	thisRenderer.material.color=NewColor;
 	}

@@ -471,7 +471,7 @@ public class GameManager : MonoBehaviour
                 // lives only in xps.
                 if(killerName == localPlayerName)
                 {
-                    UIManager.Instance.setXP(xps[killerName], getXPByKillType(killType), GetUsername(victimName));
+                    UIManager.Instance.setXP(xps[killerName], getXPByKillType(killType), victimName != null ? GetUsername(victimName) : null);
 
                     Saver.saveScore("PlayersKilled", Saver.getScore("PlayersKilled") + 1);
                     SaverGooglePlay.UnlockAchievement("YOUR_AI_SLAYER_ACHIEVEMENT_ID");

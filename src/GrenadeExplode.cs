@@ -58,8 +58,8 @@ public class GrenadeExplode : MonoBehaviour {
                         //Deals damage based on distance
                         var magnitude = (transform.position - hit.transform.position).magnitude;
                         // Linear falloff: at 2 units with radius 5 the ratio is 0.6, so 10 damage
-                        // becomes 6; at the edge it rounds to 0.
-                        var ratio = 1f - magnitude / (radius);
+                        // becomes 6; at the edge and beyond it is 0.
+                        var ratio = Mathf.Clamp01(1f - magnitude / (radius));
                         var target = hit.gameObject.name;
 
                         print("grenadeexplode damage: " + grenadeDamage + " applying: " + Mathf.RoundToInt(grenadeDamage * ratio));

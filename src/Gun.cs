@@ -30,6 +30,10 @@ public class Gun : MonoBehaviour {
     public float aimError = 1f;
     public float tenMinusDifficulty = 1f;
     public int perBulletDamage = 1;
+    /// <summary>
+    /// perBulletDamage as the gun was made, before an enemy's multiplier.
+    /// </summary>
+    public int basePerBulletDamage { get; private set; }
 
     [Header("Audio Clips")]
     public AudioClip sound;
@@ -52,6 +56,10 @@ public class Gun : MonoBehaviour {
     public float reloadingTime = 2f;
 
     private Animation animation;
+
+    void Awake() {
+        basePerBulletDamage = perBulletDamage;
+    }
 
     void OnEnable() {
         audioSource = GetComponent<AudioSource>();

@@ -40,7 +40,7 @@ public class GunController : NetworkBehaviour {
 	 * external calls
 	 */
 	public void Reload(){
-		if (equippedGun != null) {
+		if (equippedGun != null && !isReloading) {
 			BeginReload ();
 		}
 	}
@@ -293,7 +293,7 @@ public class GunController : NetworkBehaviour {
 		isReloading = true;
 		animator.SetTrigger ("Reload");
 		UpdateUIStartReload ();
-		if (audioSource.clip != null) {
+		if (audioSource.isPlaying) {
 			yield return new WaitForSeconds (audioSource.clip.length-audioSource.time);
 		}
 		equippedGun.PlayReloadingSound ();
@@ -406,10 +406,10 @@ public class GunController : NetworkBehaviour {
 			equippedGun.isEnemy = isEnemy;
 			equippedGun.checkCollision = true;
 			if (isEnemy) {
-				// Damage is scaled by the global multiplier, rounded, and kept at least 1; e.g. 3
-				// x 0.2 = 0.6 rounds to 1.
+				// The gun's own damage is scaled by the global multiplier, rounded, and kept at least
+				// 1; e.g. 3 x 0.2 = 0.6 rounds to 1.
 				equippedGun.tenMinusDifficulty = 10 - GetComponent<Enemy> ().difficulty;
-				equippedGun.perBulletDamage = Mathf.RoundToInt(equippedGun.perBulletDamage * GameManager.bulletDamageMultiplier);
+				equippedGun.perBulletDamage = Mathf.RoundToInt(equippedGun.basePerBulletDamage * GameManager.bulletDamageMultiplier);
 				if(equippedGun.perBulletDamage<1)
 					equippedGun.perBulletDamage = 1;
 				equippedGun.ToggleLazer (false, isEnemy);
@@ -420,6 +420,9 @@ public class GunController : NetworkBehaviour {
 				equippedGun.isLocalPlayer = false;
 			} else {
 				equippedGun.isLocalPlayer = true;
+				// A pooled gun that an enemy held comes back with its own damage and aim.
+				equippedGun.perBulletDamage = equippedGun.basePerBulletDamage;
+				equippedGun.tenMinusDifficulty = 1f;
 				// Stopping a fresh enumerator matches no running coroutine; calls that overlap
 				// each set the UI once UIManager exists.
 				StopCoroutine (DelayedSetUI ());

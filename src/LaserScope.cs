@@ -95,6 +95,7 @@ public class LaserScope : MonoBehaviour {
 				pointer.transform.rotation = Quaternion.LookRotation (hitInfo.normal, transform.up);
 				Vector3 tempAngle = pointer.transform.eulerAngles;
 				tempAngle.Set (90, pointer.transform.eulerAngles.y, pointer.transform.eulerAngles.z);
+				pointer.transform.eulerAngles = tempAngle;
 			}
 		}
 

@@ -83,7 +83,10 @@ public class ObjectPool : MonoBehaviour {
                 }
                 else if (!onlyPooled)
                 {
-                    return Instantiate(objectPrefabs[i]) as GameObject;
+                    GameObject newObj = Instantiate(objectPrefabs[i]) as GameObject;
+                    // Named as the prefab, so that PoolObject takes it back.
+                    newObj.name = prefab.name;
+                    return newObj;
                 }
 
                 // Only the first prefab with a matching name is considered.

@@ -15,7 +15,7 @@ public class PickUp : MonoBehaviour {
 	}
 
 	public void OnTriggerEnter(Collider other) {
-		if (other.gameObject.layer == 10) { //if touched by a player
+		if (other.gameObject.layer == 10 && other.GetComponent<Player>().isLocalPlayer) { //if touched by this machine's player; the others' machines send their own
 			if(type==PickupManager.pickupType.WEAPON){
 				UIManager.Instance.ShowPickupButton(this,prefab.GetComponent<Gun>().gunIcon);
 				return;
@@ -25,7 +25,7 @@ public class PickUp : MonoBehaviour {
 	}
 
 	public void OnTriggerExit(Collider other) {
-		if (other.gameObject.layer == 10) { //if touched by a player
+		if (other.gameObject.layer == 10 && other.GetComponent<Player>().isLocalPlayer) { //if left by this machine's player
 			if(type==PickupManager.pickupType.WEAPON){
 				UIManager.Instance.HidePickupButton();
 			}

@@ -118,8 +118,8 @@ public class Saver : MonoBehaviour {
 	}
 
 	public static int getXP() {
-		// An XP value that was never saved reads as 9999, not 0.
-		return PlayerPrefs.GetInt(KeyXP, 9999);
+		// An XP value that was never saved reads as 0.
+		return PlayerPrefs.GetInt(KeyXP, 0);
 	}
 
 	//keep track of what's new or changed in the beta so users don't get confused

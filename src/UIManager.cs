@@ -245,10 +245,10 @@ public class UIManager : MonoBehaviour {
 
 	public void SetRemainingTime(int seconds){
 		// Splits the seconds into minutes and remainder. For example, 125 gives minutes 2 and
-		// seconds 5.
+		// seconds 5, shown as 2:05.
 		int minutes = seconds / 60;
 		seconds -= minutes * 60;
-		numEnemiesText.text = minutes + ":" + seconds;
+		numEnemiesText.text = minutes + ":" + seconds.ToString("00");
 	}
 
 	void Awake(){
@@ -545,8 +545,8 @@ public class UIManager : MonoBehaviour {
 		}
 		killTypeXP.text = "+" + addedXP.ToString();
 		killTypeText.text = GetKillTypeName(killType);
-		StopCoroutine(showKillTypePopup());
-		StartCoroutine (showKillTypePopup());
+		StopCoroutine("showKillTypePopup");
+		StartCoroutine ("showKillTypePopup");
 	}
 
 	//update experience with specified player name
@@ -558,8 +558,8 @@ public class UIManager : MonoBehaviour {
 		}
 		killTypeXP.text = "+" + addedXP.ToString();
 		killTypeText.text = victimName;
-		StopCoroutine(showKillTypePopup());
-		StartCoroutine (showKillTypePopup());
+		StopCoroutine("showKillTypePopup");
+		StartCoroutine ("showKillTypePopup");
 	}
 
 	public string GetKillTypeName(GameManager.killType killType){

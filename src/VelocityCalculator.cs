@@ -24,8 +24,8 @@ public class VelocityCalculator : MonoBehaviour {
             prevPos = this.transform.position ;
             // Wait till it the end of the frame
             yield return new WaitForEndOfFrame();
-            // Calculate velocity: Velocity = DeltaPosition / DeltaTime
-            currVel = (this.transform.position - prevPos) / Time.deltaTime;
+            // Calculate velocity: Velocity = DeltaPosition / DeltaTime; a paused frame has none
+            currVel = Time.deltaTime > 0f ? (this.transform.position - prevPos) / Time.deltaTime : Vector3.zero;
             Debug.Log(currVel);
         }
 

@@ -249,7 +249,7 @@ public class LanTests : IDisposable
 		Until(() => SceneManager.GetActiveScene().name == Scenes.Maps[0] && GameManager.everyoneReady);
 		Assert.Empty(GameObject.FindGameObjectsWithTag("Enemy"));
 		Host.Wait(1.1f);
-		Assert.Equal("0:5", Texts("Enemies")[0]);
+		Assert.Equal("0:05", Texts("Enemies")[0]);
 
 		Player host = GameManager.localPlayer;
 		Player guest = Players().Single(player => !player.isLocalPlayer);
@@ -268,8 +268,18 @@ public class LanTests : IDisposable
 		Assert.Contains(GameObject.FindGameObjectsWithTag("SpawnPoint"), point => point.transform.position == host.transform.position);
 		Assert.Null(Active("RespawnPanel"));
 		Host.Wait(2f);
-		Assert.Equal("0:0", Texts("Enemies")[0]);
+		Assert.Equal("0:00", Texts("Enemies")[0]);
 		Assert.Equal(new[] { "0", "0" }, Texts("Total"));
+
+		// The guest's own process takes the pick-ups that the guest walks into; the host's takes
+		// the host's.
+		PickUp pickUp = Engine.Objects.Where(go => go.activeInHierarchy).Select(go => go.GetComponent<PickUp>()).First(item => item != null && item.type != PickupManager.pickupType.WEAPON);
+		guest.transform.position = pickUp.transform.position;
+		Host.Frame();
+		Assert.True(pickUp.gameObject.activeSelf);
+		host.transform.position = pickUp.transform.position;
+		Host.Frame();
+		Assert.False(pickUp.gameObject.activeSelf);
 		Host.Click("Exit");
 		Host.Wait(0.1f);
 		Assert.Equal(Scenes.Menu, SceneManager.GetActiveScene().name);

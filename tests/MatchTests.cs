@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -85,11 +86,121 @@ public class MatchTests
 		Assert.Single(Social.leaderboards[GameUtils.GetLeaderboardName(GameUtils.Map.CARNAGE, GameUtils.DifficultyType.MEDIUM)]);
 		// No ad is ready, so the ad buttons stay hidden.
 		Assert.False(GameObject.Find("DoubleXP"));
+		int[] meleeDamage = Enemies().Select(enemy => enemy.meleeCollider.GetComponent<MeleeHandler>().damage).ToArray();
 		Host.Click("Play Again");
 		Host.Wait(0.5f);
+		Assert.Equal(meleeDamage, Enemies().Select(enemy => enemy.meleeCollider.GetComponent<MeleeHandler>().damage));
 		Assert.Equal("3", Hud("Enemies"));
 		Assert.All(Enemies(), enemy => Assert.False(enemy.dead));
 		Assert.All(Enemies(), enemy => Assert.Equal(enemy.maxHealth, enemy.currentHealth));
+	}
+
+	/// <summary>
+	/// The first enemy, which holds its fire, and sees the player at the start point; the other
+	/// enemies stand still.
+	/// </summary>
+	static Enemy FirstEnemyAlone()
+	{
+		Player[] enemies = Enemies();
+		HoldStill(enemies.Skip(1).ToArray());
+		Enemy enemy = enemies[0].GetComponent<Enemy>();
+		enemy.difficulty = 0;
+		Assert.True(enemy.IsPlayerInSight());
+		return enemy;
+	}
+
+	static Enemy.EnemyStates NextState(Enemy enemy)
+	{
+		Enemy.EnemyStates state = enemy.currentState;
+		for (int frame = 0; frame < 600 && enemy.currentState == state; frame++)
+			Host.Frame();
+		return enemy.currentState;
+	}
+
+	[Fact]
+	public void AnEnemyThatLosesThePlayerLooksAgainAndSearchesWhereItLastSawThePlayer()
+	{
+		Player player = TestGame.StartSinglePlayer();
+		Enemy enemy = FirstEnemyAlone();
+		Vector3 lastSeen = player.transform.position;
+		enemy.Rampage();
+		Host.Frame();
+		enemy.playerRanAway();
+		// Out of the yard, behind its wall.
+		player.transform.position = new Vector3(0f, 0f, -30f);
+		Host.Frame();
+		Assert.Equal(Enemy.EnemyStates.LOOKFORPLAYER, enemy.currentState);
+		Assert.Equal(Enemy.EnemyStates.UNAWARE, NextState(enemy));
+		Assert.True(Vector3.Distance(lastSeen, enemy.transform.position) < 0.1f);
+	}
+
+	[Fact]
+	public void AnEnemyThatLosesSightInARampageRunsAtThePlayerUntilItSeesThePlayer()
+	{
+		Player player = TestGame.StartSinglePlayer();
+		Enemy enemy = FirstEnemyAlone();
+		// Behind a cover wall.
+		player.transform.position = new Vector3(-12f, 0f, -3f);
+		enemy.Rampage();
+		Assert.Equal(Enemy.EnemyStates.RUNUNTILINSIGHT, NextState(enemy));
+		Assert.Equal(Enemy.EnemyStates.RAMPAGE, NextState(enemy));
+	}
+
+	[Fact]
+	public void CoverFallsBackToAFreePointAnywhereAndIsNoneWhenAllAreTaken()
+	{
+		TestGame.StartSinglePlayer();
+		Player[] enemies = Enemies();
+		HoldStill(enemies);
+		Transform far = GameObject.Find("CoverPoint5").transform;
+		foreach (GameObject point in GameObject.FindGameObjectsWithTag("EnemyCoverPoint"))
+		{
+			if (point.transform != far && GameManager.Instance.IsCoverPointUnused(point.transform))
+				GameManager.Instance.UsingACoverPoint(point.transform);
+		}
+		// The one free point lies out of the first enemy's range, and is reserved once taken.
+		Assert.Equal(far.position, enemies[0].GetComponent<Enemy>().coverRange.FindMostAppropriateCover());
+		Assert.False(GameManager.Instance.IsCoverPointUnused(far));
+		Task<Vector3> none = Task.Run(() => enemies[1].GetComponent<Enemy>().coverRange.FindMostAppropriateCover());
+		Assert.True(none.Wait(5000));
+		Assert.Equal(Vector3.zero, none.Result);
+	}
+
+	[Fact]
+	public void AReloadTakesOneMagazineHoweverOftenItIsPressed()
+	{
+		TestGame.StartSinglePlayer();
+		Host.Click("Reload");
+		Host.Click("Reload");
+		Host.Frame();
+		Assert.Equal("2", Hud("Mags"));
+		Host.Wait(2f);
+		Host.Click("Reload");
+		Host.Frame();
+		Assert.Equal("1", Hud("Mags"));
+	}
+
+	[Fact]
+	public void PooledGunsComeBackWithTheirOwnDamageAndAim()
+	{
+		Player player = TestGame.StartSinglePlayer();
+		// Every AK47 of the pool is in a hand, so the pool makes one more, and takes it back.
+		Assert.True(ObjectPool.instance.PoolObject(ObjectPool.instance.GetObjectForType("AK47", false)));
+
+		GunController enemyGuns = Enemies()[0].gunController;
+		int enemyDamage = Mathf.RoundToInt(Prefabs.Gun("AK47").perBulletDamage * GameManager.bulletDamageMultiplier);
+		// Three swaps with the pool's one idle AK47 hand the enemy each of the two guns again.
+		for (int i = 0; i < 3; i++)
+		{
+			enemyGuns.equipGun("AK47");
+			Host.Frame();
+			Assert.Equal(enemyDamage, enemyGuns.equippedGun.perBulletDamage);
+		}
+		// The player picks up a gun that the enemy held.
+		player.gunController.pickedUpGun("AK47");
+		Host.Frame();
+		Assert.Equal(Prefabs.Gun("AK47").perBulletDamage, player.gunController.equippedGun.perBulletDamage);
+		Assert.Equal(1f, player.gunController.equippedGun.tenMinusDifficulty);
 	}
 
 	[Fact]

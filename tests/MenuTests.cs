@@ -56,10 +56,10 @@ public class MenuTests : IDisposable
 		Host.Wait(0.1f);
 		Assert.Null(Active("FirstRunPanel"));
 		Assert.Equal("Ann", TextOf("PlayerName"));
-		Assert.Equal("$ 9999", TextOf("XP"));
-		Assert.Equal("3", TextOf("Level"));
-		Assert.Equal("Corporal", TextOf("RankName"));
-		Assert.Equal(0.9998f, Active("RankProgress").GetComponent<Image>().fillAmount, 4);
+		Assert.Equal("$ 0", TextOf("XP"));
+		Assert.Equal("1", TextOf("Level"));
+		Assert.Equal("Recruit", TextOf("RankName"));
+		Assert.Equal(0f, Active("RankProgress").GetComponent<Image>().fillAmount);
 		Assert.Equal("Beta 1.0", TextOf("Version"));
 	}
 

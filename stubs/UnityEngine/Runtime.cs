@@ -269,6 +269,20 @@ namespace UnityEngine
 		public int renderQueue = -1;
 		public Dictionary<string, object> properties = new Dictionary<string, object> { { "_Color", null } };
 
+		public Material() { }
+
+		/// <summary>
+		/// A copy with the source's values.
+		/// </summary>
+		public Material(Material source)
+		{
+			color = source.color;
+			mainTextureOffset = source.mainTextureOffset;
+			mainTextureScale = source.mainTextureScale;
+			renderQueue = source.renderQueue;
+			properties = new Dictionary<string, object>(source.properties);
+		}
+
 		public bool HasProperty(string name) { return properties.ContainsKey(name); }
 		public void SetInt(string name, int value) { properties[name] = value; }
 		public void SetTextureOffset(string name, Vector2 value) { properties[name + "_ST_Offset"] = value; }

@@ -248,6 +248,25 @@ namespace UnityEngine.AI
 		public Vector3 destination;
 		bool hasDestination;
 		public Vector3 velocity { get; private set; }
+		public float stoppingDistance;
+
+		/// <summary>
+		/// A straight path is ready as soon as it is asked for.
+		/// </summary>
+		public bool pathPending { get { return false; } }
+
+		/// <summary>
+		/// The flat distance left to the destination; under 0.01 counts as there.
+		/// </summary>
+		public float remainingDistance
+		{
+			get
+			{
+				Vector3 toTarget = destination - transform.position;
+				toTarget.y = 0f;
+				return !hasDestination || toTarget.magnitude < 0.01f ? 0f : toTarget.magnitude;
+			}
+		}
 
 		public bool SetDestination(Vector3 target)
 		{

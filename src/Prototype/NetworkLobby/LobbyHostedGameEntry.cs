@@ -18,6 +18,7 @@ namespace Prototype.NetworkLobby
             // Drops earlier listeners so an entry only ever joins its current game's address.
             joinButton.onClick.RemoveAllListeners();
             joinButton.onClick.AddListener(() => JoinMatch(hostedGame.getIPAddress(), lobbyManager));
+            GetComponent<Image>().color = c;
         }
 
         void JoinMatch(string ipAddress , LobbyManager lobbyManager)

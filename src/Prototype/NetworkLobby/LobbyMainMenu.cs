@@ -120,9 +120,8 @@ namespace Prototype.NetworkLobby
             if (SanjaysNetworkDiscovery.instance != null)
             {
                 SanjaysNetworkDiscovery.instance.StartListeningForMatches();
+                SanjaysNetworkDiscovery.instance.hostedGamesListObject = hostedGamesList;
             }
-
-            SanjaysNetworkDiscovery.instance.hostedGamesListObject = hostedGamesList;
 
             lobbyManager.backDelegate = lobbyManager.StopClientClbk; 
 
