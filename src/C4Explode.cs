@@ -57,15 +57,15 @@ public class C4Explode : MonoBehaviour {
             {
 	            if(causeDamage )
 	            {
-	                RaycastHit hitt;
-	                bool hitC = false;
+	                RaycastHit firstHit;
+	                bool visible = false;
 	                // Damage applies only when the first thing the ray hits is that same collider,
 	                // so cover blocks it.
-	                if (Physics.Raycast(transform.position, hit.transform.position - transform.position, out hitt))
+	                if (Physics.Raycast(transform.position, hit.transform.position - transform.position, out firstHit))
 	                    {
-	                        hitC = (hitt.collider == hit) ? true: false;
+	                        visible = firstHit.collider == hit;
 	                    }
-	                    if(hitC)
+	                    if(visible)
 	                    {
 
 	                        float dist = (transform.position - hit.transform.position).magnitude; // calculate the distance from the grenade

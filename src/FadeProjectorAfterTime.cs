@@ -39,7 +39,7 @@ public class FadeProjectorAfterTime : MonoBehaviour {
         float percent = 0;
         // A fading time of 2 seconds gives a speed of 0.5, so percent reaches 1 after about 2
         // seconds.
-        float fadeSpeed = 1/(float)fadingTimeAdditionalInSeconds;
+        float fadeSpeed = 1/fadingTimeAdditionalInSeconds;
         initialColor = startingColor;
 
         while (percent < 1)

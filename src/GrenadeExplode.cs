@@ -51,7 +51,7 @@ public class GrenadeExplode : MonoBehaviour {
                         // The ray stops at the first collider, so a target behind cover, or a
                         // grenade-facing collider of the target's own body other than the one
                         // overlapped, counts as not visible.
-                        visible = rh.collider == hit ? true : false;
+                        visible = rh.collider == hit;
                     }
 
                     if (visible) {

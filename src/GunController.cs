@@ -400,7 +400,7 @@ public class GunController : NetworkBehaviour {
 		equippedGun.animator = GetComponent<Animator>();
 		GetComponent<Animator> ().SetFloat ("WeaponNumber", GetWeaponNumber(equippedGun.gunType));
 		// Recomputed from the tag because this can run from an RPC before Start has set isEnemy.
-		isEnemy = (this.tag == "Enemy")?true:false;
+		isEnemy = this.tag == "Enemy";
 		if (isLocalPlayer || isEnemy) {
 			equippedGun.localPlayer = GetComponent<Player> ();
 			equippedGun.isEnemy = isEnemy;

@@ -47,7 +47,7 @@ public class ObjectPool : MonoBehaviour {
 
             for (int j = 0; j < bufferAmount; j++)
             {
-                GameObject newObj = Instantiate(objectPrefab) as GameObject;
+                GameObject newObj = Instantiate(objectPrefab);
                 // Matching is done by name, so instances are renamed to drop Unity's "(Clone)"
                 // suffix.
                 newObj.name = objectPrefab.name;
@@ -83,7 +83,7 @@ public class ObjectPool : MonoBehaviour {
                 }
                 else if (!onlyPooled)
                 {
-                    GameObject newObj = Instantiate(objectPrefabs[i]) as GameObject;
+                    GameObject newObj = Instantiate(objectPrefabs[i]);
                     // Named as the prefab, so that PoolObject takes it back.
                     newObj.name = prefab.name;
                     return newObj;

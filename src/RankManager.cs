@@ -35,7 +35,7 @@ public class RankManager : MonoBehaviour {
 		int lowerRankLimit=ranks[currentRankLevel-1].xp;
 		int upperRankLimit=ranks[currentRankLevel].xp;
 
-		float percentageProgress=(float) ((xp-lowerRankLimit))/((float)(upperRankLimit-lowerRankLimit));
+		float percentageProgress=(float)(xp-lowerRankLimit)/(upperRankLimit-lowerRankLimit);
 		print("percentage "+percentageProgress+" = "+(xp-lowerRankLimit)+" / "+(upperRankLimit-lowerRankLimit));
 		return percentageProgress;
 	}

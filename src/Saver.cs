@@ -134,7 +134,7 @@ public class Saver : MonoBehaviour {
 	public static bool knowsItsABeta() {
 		// These flags count as set only when the stored value is exactly 1. A missing key reads as
 		// false.
-		return PlayerPrefs.GetInt(KeyKnowsBeta, 0) == 1 ? true : false;
+		return PlayerPrefs.GetInt(KeyKnowsBeta, 0) == 1;
 	}
 
 	public static void setKnowsLocalMultiplayer() {
@@ -142,11 +142,11 @@ public class Saver : MonoBehaviour {
 	}
 
 	public static bool knowsControls() {
-		return PlayerPrefs.GetInt(KeyKnowsControls, 0) == 1 ? true : false;
+		return PlayerPrefs.GetInt(KeyKnowsControls, 0) == 1;
 	}
 
 	public static bool knowsLocalMultiplayer() {
-		return PlayerPrefs.GetInt(KeyKnowsLocalMultiplayer, 0) == 1 ? true : false;
+		return PlayerPrefs.GetInt(KeyKnowsLocalMultiplayer, 0) == 1;
 	}
 
 }

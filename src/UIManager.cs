@@ -153,7 +153,7 @@ public class UIManager : MonoBehaviour {
 			analyticValues.Add("gameWasStartedSuccessfully", GameManager.everyoneReady);
 			
 			// whether boy was able to focus
-			analyticValues.Add("cameraFocussed", (UnityEngine.Camera.main.transform.parent.GetComponent<SmoothFollow>().target != null ? true : false));
+			analyticValues.Add("cameraFocussed", UnityEngine.Camera.main.transform.parent.GetComponent<SmoothFollow>().target != null);
 			
 			Analytics.CustomEvent("multiplayerQuit", analyticValues);
 		}

@@ -73,7 +73,7 @@ public class WeaponSelectorWindow : MonoBehaviour {
 
 	//create list item for the provided gun
 	public void generateGunListItem(Gun gun){
-		GameObject newItem = GameObject.Instantiate(GunsListItem) as GameObject;
+		GameObject newItem = GameObject.Instantiate(GunsListItem);
 		newItem.transform.parent = GunsListContainer.transform;
 		Image thisIcon = newItem.transform.Find("Icon").GetComponent<Image>();
 		Text thisText = newItem.transform.Find("Text").GetComponent<Text>();

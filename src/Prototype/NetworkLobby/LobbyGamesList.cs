@@ -62,7 +62,7 @@ namespace Prototype.NetworkLobby
                 for (int i = 0; i < hostedGames.Count; i++)
                 {
                     
-                    var serverEntry = GameObject.Instantiate(serverEntryPrefab) as GameObject;
+                    var serverEntry = GameObject.Instantiate(serverEntryPrefab);
                     // Even indices get OddServerColor, so the first row is white and shades
                     // alternate from there.
                     serverEntry.GetComponent<LobbyGameEntry>().Populate(hostedGames[i], lobbyManager, i % 2 == 0 ? OddServerColor : EvenServerColor);

@@ -41,7 +41,7 @@ namespace Prototype.NetworkLobby
             {
                 // Falls back to the scene object named "NetworkDiscovery", which must exist and
                 // carry the discovery component, or this throws.
-                sanjaysNetworkDiscovery = GameObject.Find("NetworkDiscovery").GetComponent<SanjaysNetworkDiscovery>(); ;
+                sanjaysNetworkDiscovery = GameObject.Find("NetworkDiscovery").GetComponent<SanjaysNetworkDiscovery>();
             }
 
             // Registers this list as the target only when none is set, so an earlier registered
@@ -84,7 +84,7 @@ namespace Prototype.NetworkLobby
 
                 for (int i = 0; i < hostedGames.Count; i++)
                 {
-                    var serverEntry = GameObject.Instantiate(serverEntryPrefab) as GameObject;
+                    var serverEntry = GameObject.Instantiate(serverEntryPrefab);
                     serverEntry.GetComponent<LobbyHostedGameEntry>().Populate(hostedGames[i], lobbyManager, i % 2 == 0 ? OddServerColor : EvenServerColor);
                     serverEntry.transform.SetParent(serverListRect, false);
                 }
