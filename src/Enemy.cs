@@ -621,7 +621,6 @@ public class Enemy : MonoBehaviour
             updateRotation = true;
 
             float randomTime = UnityEngine.Random.Range(2f, 4f); //Stay here and look for player for this long
-            float timestamp = Time.time;
             // The reservation is released once the cover point is reached.
             coverRange.NotUsingCover();
             StartCoroutine(LookForPlayerInSight());

@@ -45,7 +45,6 @@ public class FloorHidable : MonoBehaviour {
 
 	public void ChangeMode(bool transparent, Material material)
 	{
-		 bool _Glossiness = true;
 		 if(!transparent)
 		 {
 	  		// _Mode was Opaque
@@ -57,7 +56,7 @@ public class FloorHidable : MonoBehaviour {
  			material.DisableKeyword("_ALPHAPREMULTIPLY_ON");
  			material.renderQueue = -1;
 		  }
-		  else if (transparent == _Glossiness) 
+		  else if (transparent) 
 		  {
  			// _Mode was Transparent
  			material.SetInt("_SrcBlend", (int)UnityEngine.Rendering.BlendMode.One);

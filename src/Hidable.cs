@@ -36,7 +36,6 @@ public class Hidable : MonoBehaviour {
 
 	public void ChangeMode(bool transparent, Material material)
 	{
-		 bool _Glossiness = true;
 		 if(!transparent){ //if we are changing to opaque
 	  		// _Mode was Opaque
 	  		 material.SetInt("_SrcBlend", (int)UnityEngine.Rendering.BlendMode.One);
@@ -47,7 +46,7 @@ public class Hidable : MonoBehaviour {
  			material.DisableKeyword("_ALPHAPREMULTIPLY_ON");
  			material.renderQueue = -1;
 		  }
-		  else if (transparent == _Glossiness)  // if we are changing to be transparent
+		  else if (transparent)  // if we are changing to be transparent
 		  {
  			// _Mode was Transparent
  			material.SetInt("_SrcBlend", (int)UnityEngine.Rendering.BlendMode.One);

@@ -25,8 +25,7 @@ public class StatsPanel : MonoBehaviour {
     /// </summary>
     public void OnEnable()
     {
-        int aisKilledDisplay = Saver.getScore("AIsKilled");
-        terroristsKilled.text = "" + aisKilledDisplay;
+        terroristsKilled.text = "" + Saver.getScore("AIsKilled");
         localPlayersKilled.text = "" + Saver.getScore("PlayersKilled");
         singlePlayerWins.text = "" + Saver.getScore("SinglePlayerWins");
         maxKillStreak.text = "" + Saver.getScore("KillStreak");

@@ -2,12 +2,8 @@ using UnityEngine;
 
 namespace EZCameraShake
 {
-	public class CameraUtilities: object
+	public class CameraUtilities
 	{
-		public CameraUtilities()
-		{
-		}
-
 		/// <summary>
 		/// Damps each Euler axis with SmoothDampAngle, so going from 350 to 10 degrees moves 20
 		/// degrees across the wrap, not 340.

@@ -5,11 +5,6 @@ namespace Prototype.NetworkLobby
 {
     public class DraggablePanel : MonoBehaviour, IDragHandler
     {
-        public DraggablePanel()
-        {
-
-        }
-
         public void OnDrag(PointerEventData eventData)
         {
             // Moves by the pointer's per-frame delta, so the panel follows the drag.

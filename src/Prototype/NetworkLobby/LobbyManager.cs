@@ -120,8 +120,7 @@ namespace Prototype.NetworkLobby
 
         public void DisplayIsConnecting()
         {
-            var _this = this;
-            infoPanel.Display("Connecting...", "Cancel", () => { _this.backDelegate(); });
+            infoPanel.Display("Connecting...", "Cancel", () => { backDelegate(); });
         }
 
         public void SetServerInfo(string status, string host)
