@@ -462,33 +462,33 @@ void SetBodyMass()
         #region clothing
 
         //face
-        umaData.umaRecipe.slotDataList[0] = slotLibraray.InstantiateSlot("MaleEyes");
-        umaData.umaRecipe.slotDataList[0].AddOverlay(overlayLibrary.InstantiateOverlay("EyeOverlay"));
+        umaData.umaRecipe.slotDataList[snEyes] = slotLibraray.InstantiateSlot("MaleEyes");
+        umaData.umaRecipe.slotDataList[snEyes].AddOverlay(overlayLibrary.InstantiateOverlay("EyeOverlay"));
 
-        umaData.umaRecipe.slotDataList[2] = slotLibraray.InstantiateSlot("MaleFace");
-        umaData.umaRecipe.slotDataList[2].AddOverlay(overlayLibrary.InstantiateOverlay("MaleHead02", tempSkinTone));
+        umaData.umaRecipe.slotDataList[snFace] = slotLibraray.InstantiateSlot("MaleFace");
+        umaData.umaRecipe.slotDataList[snFace].AddOverlay(overlayLibrary.InstantiateOverlay("MaleHead02", tempSkinTone));
 
         //torso and hands
-        umaData.umaRecipe.slotDataList[3] = slotLibraray.InstantiateSlot(sTorsoFull);
-        umaData.umaRecipe.slotDataList[3].AddOverlay(overlayLibrary.InstantiateOverlay("MaleBody01", tempSkinTone));
+        umaData.umaRecipe.slotDataList[snTorso] = slotLibraray.InstantiateSlot(sTorsoFull);
+        umaData.umaRecipe.slotDataList[snTorso].AddOverlay(overlayLibrary.InstantiateOverlay("MaleBody01", tempSkinTone));
 
-        umaData.umaRecipe.slotDataList[4] = slotLibraray.InstantiateSlot("MaleHands");
-        umaData.umaRecipe.slotDataList[4].AddOverlay(overlayLibrary.InstantiateOverlay("MaleBody01", tempSkinTone));
+        umaData.umaRecipe.slotDataList[snHands] = slotLibraray.InstantiateSlot("MaleHands");
+        umaData.umaRecipe.slotDataList[snHands].AddOverlay(overlayLibrary.InstantiateOverlay("MaleBody01", tempSkinTone));
 
-        umaData.umaRecipe.slotDataList[5] = slotLibraray.InstantiateSlot("MaleLegs");
-        umaData.umaRecipe.slotDataList[5].AddOverlay(overlayLibrary.InstantiateOverlay("MaleBody01", tempSkinTone));
+        umaData.umaRecipe.slotDataList[snLegs] = slotLibraray.InstantiateSlot("MaleLegs");
+        umaData.umaRecipe.slotDataList[snLegs].AddOverlay(overlayLibrary.InstantiateOverlay("MaleBody01", tempSkinTone));
 
-        umaData.umaRecipe.slotDataList[6] = slotLibraray.InstantiateSlot("MaleFeet");
-        umaData.umaRecipe.slotDataList[6].AddOverlay(overlayLibrary.InstantiateOverlay("MaleBody01", tempSkinTone));
+        umaData.umaRecipe.slotDataList[snFeet] = slotLibraray.InstantiateSlot("MaleFeet");
+        umaData.umaRecipe.slotDataList[snFeet].AddOverlay(overlayLibrary.InstantiateOverlay("MaleBody01", tempSkinTone));
 
 
         //starting hat
-        SetSlot(7, "HatRedBlack");
-        AddOverlay(7, "HatRedBlack");
+        SetSlot(snHat, "HatRedBlack");
+        AddOverlay(snHat, "HatRedBlack");
 
         //start with pants
-        SetSlot(5, "Pants");
-        AddOverlay(5, "Pants Brown");
+        SetSlot(snLegs, "Pants");
+        AddOverlay(snLegs, "Pants Brown");
         #endregion
     }
 
