@@ -76,9 +76,9 @@ public class EnemyVoice : MonoBehaviour {
         this.killerName = killerName;
         // Delayed by 1 second. The killer is looked up by object name when the delay ends, and
         // says nothing if it is gone by then.
-        Invoke("speadForDead", 1f);
+        Invoke("speakForDead", 1f);
     }
-    void speadForDead(){
+    void speakForDead(){
         GameObject killer = GameObject.Find(killerName);
         if (killer != null)
             GameUtils.playSound(GetUniqueRandomAudioClip(AvailPlayerDied, PlayerDied), killer.GetComponent<AudioSource>());

@@ -15,7 +15,7 @@ public class GunDatabase : MonoBehaviour {
 
 	void Start () {
 		if(levelRequired.Length!=allGuns.Length){
-			Debug.LogError("The size of xpRequired array should be same as allGuns array.");
+			Debug.LogError("The size of levelRequired array should be same as allGuns array.");
 		}
 	}
 

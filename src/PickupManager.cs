@@ -39,7 +39,7 @@ public class PickupManager : NetworkBehaviour {
 			GameObject point = availableSpawnPts[Random.Range(0,availableSpawnPts.Count)];
 			Vector3 pt= point.transform.position;
 			availableSpawnPts.Remove(point);
-			int prefabIndex=CurveWeighterRandomInteger(probabilityCurve,pickupPrefabs.Length-1);
+			int prefabIndex=CurveWeightedRandomInteger(probabilityCurve,pickupPrefabs.Length-1);
 
 			CmdSpawnPrefab(pt, pickupPrefabs[prefabIndex].name,point.name+" Pickup");
 		}
@@ -58,7 +58,7 @@ public class PickupManager : NetworkBehaviour {
 		g.name=newName;
 	}
 	
-	int CurveWeighterRandomInteger(AnimationCurve curve, int max)
+	int CurveWeightedRandomInteger(AnimationCurve curve, int max)
 	{
 		//quite clever: $to generate a curve-weighted integer from your RandomWeighted function pass it 1 as the max, 
 		//then multiply the result by how many integers you actually want.
@@ -78,7 +78,7 @@ public class PickupManager : NetworkBehaviour {
 		availableSpawnPts.Add(spawnerGameObject);if(point==null){return;}
 		Vector3 pt= point.transform.position;
 		availableSpawnPts.Remove(point);
-		int prefabIndex=CurveWeighterRandomInteger(probabilityCurve,pickupPrefabs.Length-1);
+		int prefabIndex=CurveWeightedRandomInteger(probabilityCurve,pickupPrefabs.Length-1);
 		RpcPickedUpPickup(playerName,objectPrefabName, type, pickupPrefabName, pt,pickupPrefabs[prefabIndex].name,point.name);
 	}
 
@@ -102,7 +102,7 @@ public class PickupManager : NetworkBehaviour {
 			g2.name=newPickupGameObjectName+" Pickup";
 
 			Player player = GameManager.GetPlayer (playerName);
-			GunController gunControllerGameObject = player.GetComponent<GunController>();
+			GunController playerGunController = player.GetComponent<GunController>();
 
 			print(playerName+" picked up "+pickupPrefabName+" and spawn points "+spawnPts.Length);
 
@@ -111,10 +111,10 @@ public class PickupManager : NetworkBehaviour {
 					player.refillHealth();
 					break;
 				case pickupType.WEAPON:
-					gunControllerGameObject.pickedUpGun(objectPrefabName);
+					playerGunController.pickedUpGun(objectPrefabName);
 					break;
 				case pickupType.AMMO:
-					gunControllerGameObject.refillAmmo();
+					playerGunController.refillAmmo();
 					break;
 			}
 	}
