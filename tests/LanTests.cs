@@ -12,8 +12,9 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The LAN jobs and the lobby's rules through the menu as the example builds it. The other side
-/// of the network is a plain socket speaking the stand-in's lines, on ports of the test's own.
+/// LAN hosting, browsing, joining and the match, and the lobby's rules, through the menu as the
+/// example builds it. The other side of the network is a plain socket speaking the stand-in's
+/// lines, on ports of the test's own.
 /// </summary>
 public class LanTests : IDisposable
 {

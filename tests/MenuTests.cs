@@ -7,8 +7,8 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The menu's jobs through the scene as the example builds it: first run, the profile on the main
-/// menu, the loadout, the stats panel, the showroom and the back button.
+/// What the menu does, through the scene as the example builds it: first run, the profile on the
+/// main menu, the loadout, the stats panel, the showroom and the back button.
 /// </summary>
 public class MenuTests : IDisposable
 {
